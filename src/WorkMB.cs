@@ -115,6 +115,12 @@ public class WorkMB : MonoBehaviour {
         ITEM3
     }
 
+    //--余白種類
+    public enum AREA_MARGIN
+    {
+        DEF
+    }
+
     public GAME_LANGUAGE gameLanguage;
     public int iGameLanguage;
     public string strGameLanguage;

@@ -4,7 +4,7 @@ public class PanelTitleMB : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		this.transform.localPosition = new Vector3(0, 0, 0);
-		if(GameObject.Find("Work").GetComponent<WorkMB>().gameLanguage != LANGUAGE.JAPANESE)
+		if(GameObject.Find("Work").GetComponent<WorkMB>().gameLanguage != WorkMB.GAME_LANGUAGE.Japanese)
 			GameObject.Find("TextTitle3").SetActive(false);
 	}
 	

@@ -119,13 +119,6 @@ public class AchievementMB : MonoBehaviour {
 				stig=gw.getText(gw.gameName[v])+"\n";
 				snt="\n";
 				switch(v){
-				case WorkMB.GAME_MODE.solitaire_agnes:
-				case WorkMB.GAME_MODE.solitaire_eureka:
-				case WorkMB.GAME_MODE.solitaire_freecell:
-				case WorkMB.GAME_MODE.solitaire_golf:
-				case WorkMB.GAME_MODE.solitaire_klondike:
-				case WorkMB.GAME_MODE.solitaire_spider:
-				case WorkMB.GAME_MODE.solitaire_gapeaway:
 				default:
 					stig+=gw.getText("txt_msg_playcount")+gw.getTextWith("txt_msg_colontimes",gw.getResultGame(v,"cntPlay").ToString())+"\n";
 					stig+=gw.getText("txt_msg_wincount")+gw.getTextWith("txt_msg_colontimes",gw.getResultGame(v,"cntWin").ToString())+"\n";
@@ -158,10 +151,6 @@ public class AchievementMB : MonoBehaviour {
 					s1=pt%60;
 
 					snt+=gw.getText("txt_msg_besttime")+" "+h1+":"+m1.ToString("00")+":"+s1.ToString("00");
-					break;
-				case WorkMB.GAME_MODE.solitaire_gapeaway2:	// プレイ回数表示のみ
-					// どうせ他の２つのゲームと得点は同じなので、スコアは表示しない。
-					stig+=gw.getText("txt_msg_playcount")+gw.getTextWith("txt_msg_colontimes",gw.getResultGame(v,"cntPlay").ToString())+"\n";
 					break;
 				}
 			}else{

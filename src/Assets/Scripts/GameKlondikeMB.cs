@@ -61,7 +61,7 @@ public class GameKlondikeMB : MonoBehaviour
 
 		// ゲームモード初期化対策
 		if( gw.iGameMode < 0 ){
-			gw.iGameMode = (int)WorkMB.GAME_MODE.KLONDIKE1;
+			gw.iGameMode = (int)WorkMB.GAME_MODE.KLONDIKE;
 		}
 		gw.gameMode = (WorkMB.GAME_MODE)gw.iGameMode;
 
