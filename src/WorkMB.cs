@@ -181,6 +181,10 @@ public class WorkMB : MonoBehaviour {
         //配列生成
         spNum32 = new Sprite[10];
         spNum64 = new Sprite[10];
+        for (int i = 0; i < 10; ++i) {
+            spNum32[i] = ManagerMB.GetSprite("Game/num32", "num32_" + i);
+            spNum64[i] = ManagerMB.GetSprite("Game/num64", "num64_" + i);
+        }
 
         foreach (GAME_MODE mode in Enum.GetValues(typeof(GAME_MODE))) {
             recordsGame[(int)mode] = new Dictionary<string, string>();
