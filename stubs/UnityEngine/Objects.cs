@@ -38,7 +38,10 @@ namespace UnityEngine {
 	public sealed class GameObject : Object {
 		internal readonly List<Component> components = new List<Component>();
 		internal bool active = true, inScene, keep, dying;
+		internal readonly long serial = ++count;	// creation order: Find returns the oldest match
+		static long count;
 		public Transform transform { get; internal set; }
+		public GameObject gameObject { get { return this; } }
 
 		public GameObject() : this("New Game Object") {}
 		public GameObject(string name) : this(name, true) {}
@@ -101,10 +104,7 @@ namespace UnityEngine {
 		}
 
 		internal void Call(string hook) {
-			MethodInfo m;
-			lock(hooks) {
-				if(!hooks.TryGetValue((GetType(), hook), out m)) hooks[(GetType(), hook)] = m = Method(GetType(), hook);
-			}
+			if(!hooks.TryGetValue((GetType(), hook), out MethodInfo m)) hooks[(GetType(), hook)] = m = Method(GetType(), hook);
 			if(m is not null) Engine.Run(this, m);
 		}
 	}

@@ -54,19 +54,19 @@ public class ManagerMB : MonoBehaviour {
 	}
 
 	//--カードの選択表示
-	public class SELECT_STATUS {
+	public static class SELECT_STATUS {
 		public const int NORMAL = 0;
 		public const int FRAME_CARDS = 1;
 		public const int SELF_SIDE = 2;
 	}
 
 	//--表示順
-	public class SORTING {
+	public static class SORTING {
 		public const int MOVECARD = 1200;
 	}
 
 	//--カードの移動フレーム数
-	public class MOVESPEED {
+	public static class MOVESPEED {
 		public const int NONE = 0;
 		public const int NORMAL = 5;
 		public const int SLOW = 10;
