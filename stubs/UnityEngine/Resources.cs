@@ -34,7 +34,7 @@ namespace UnityEngine {
 			if(type == typeof(Sprite) && Sprites(path).Length > 0)
 				return Sprites(path)[0];
 			if(type == typeof(AudioClip))
-				return Cached("audio:" + key, () => new AudioClip { name = key.Substring(key.LastIndexOf('/') + 1) });
+				return Cached("audio:" + key, () => new AudioClip { name = Path.GetFileName(path.Replace('\\', '/')) });
 			Console.Error.WriteLine("Resources.Load: nothing at \"" + path + "\" (" + type.Name + ")");
 			return null;
 		}
