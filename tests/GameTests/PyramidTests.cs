@@ -10,7 +10,7 @@ public class PyramidTests {
 	public static Vector2 cell(int x, int y) { return new Vector2(x * 82 - y * 41, 726 - 52 * y); }
 
 	// A Pyramid deal as the game-mode screen starts it, seeded once the scene is built; waits for the deal.
-	public static void deal(int seed) {
+	internal static void deal(int seed) {
 		World.work.iGameMode = 0;
 		World.load("GamePyramid", 1);
 		Random.InitState(seed);
@@ -33,7 +33,7 @@ public class PyramidTests {
 
 	// A nearly finished table: pyramid cells {x, y, card, ...} (covered ones face down), the deck
 	// (bottom first) and the open card; the other cards are out.
-	public static void lay(int[] cells, int[] stock, int top) {
+	internal static void lay(int[] cells, int[] stock, int top) {
 		var used = new List<int>(stock) { top };
 		foreach(GameFieldMB.PlayCard p in gf.playField) p.index = -1;
 		for(int i = 0; i < 52; i++) gf.cardsDeck[i].index = gf.cardsAppear[i].index = gf.cardsFinish[0, i].index = -1;
