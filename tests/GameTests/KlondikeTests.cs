@@ -116,6 +116,7 @@ public class KlondikeTests {
 	[InlineData("20", "A0", "20", "f0", "f0")]			// same suit one higher
 	[InlineData("21", "A0", "21", "f0", "c0")]
 	[InlineData("30", "A0", "30", "f0", "c0")]
+	[InlineData("||||-50 30 22", "20", "30", "f0", "c4")]	// a card with cards on it
 	public void placesOnlyByTheRules(string cols, string finish, string code, string to, string expect) {
 		start(1);
 		table(cols, finish);

@@ -1838,7 +1838,7 @@ public class GameKlondikeMB : MonoBehaviour
 			suuTbl ++;
 		}
 		// CardsFinish
-		for( int i=0; i<gf.cardsFinish_w; i++ ){
+		for( int i=0; i<gf.cardsFinish_w && gf.suuTmpMove == 1; i++ ){
 			putY = isAbleToPutFinish( index, i );
 			if( putY < 0 ){
 				continue;
