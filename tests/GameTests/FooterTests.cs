@@ -81,7 +81,7 @@ public class FooterTests {
 	[Fact]
 	public void skeletonShowsTheFaceDownCardsAndWinDealDealsAWinnableGame() {
 		items(0, 1, 1);
-		PyramidTests.deal(8);
+		PyramidTests.deal(10);
 		World.tapOn("button \"Items\"");
 		World.tapOn("button \"Undo x0\"");
 		World.wait(2);

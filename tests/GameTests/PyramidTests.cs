@@ -89,6 +89,18 @@ public class PyramidTests {
 		Assert.Contains("GAME CLEAR!", World.screen());
 	}
 
+	// Every game deals through this shuffle: any card may stay in its own slot.
+	[Fact]
+	public void theShuffleSometimesLeavesACardInItsOwnSlot() {
+		deal(1);
+		int stayed = 0;
+		for(int d = 0; d < 100; d++) {
+			gf.initPlayDeck_Common();
+			for(int p = 0; p < 52; p++) if(gf.cardsDeck[p].index == p) stayed++;
+		}
+		Assert.True(stayed > 0);
+	}
+
 	[Fact]
 	public void onlyAKingOrTwoOpenCardsMaking13GoOut() {
 		deal(2);

@@ -177,7 +177,7 @@ public class GameFieldMB : MonoBehaviour {
 	public void shufflePlayCards(PlayCard[] list,int n){
 		while (n > 1){
 			n--;
-			int k = ManagerMB.getRandom(n);
+			int k = ManagerMB.getRandom(n + 1);
 			PlayCard tmp = list[k];
 			list[k] = list[n];
 			list[n] = tmp;
