@@ -1,4 +1,4 @@
-// The footer (job 8) and the pause dialog (job 9), played through Pyramid.
+// The footer (job 8) and the pause dialog (job 9), played through Pyramid (and Poker's menu).
 using UnityEngine;
 using Xunit;
 
@@ -24,9 +24,17 @@ public class FooterTests {
 		World.tapOn("button \"Undo\"");
 		World.wait(2);
 		Assert.Contains("text \"x23\"", World.screen());
-		menu("Back to games");
+		World.tapOn("button \"Menu\"");
+		Assert.Contains("button \"Same deal again\"", World.screen());
+		World.tapOn("button \"Back to games\"");
 		World.wait(2);
 		Assert.Equal("GameMode", Engine.LoadedScene);
+		Battle.start(5000);		// Poker deals anew every battle: no same deal
+		World.tapOn("button \"Menu\"");
+		string s = World.screen();
+		Assert.Contains("button \"New game\"", s);
+		Assert.Contains("button \"Back to games\"", s);
+		Assert.DoesNotContain("Same deal again", s);
 	}
 
 	[Fact]

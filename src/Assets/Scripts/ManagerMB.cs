@@ -398,7 +398,9 @@ public class ManagerMB : MonoBehaviour {
 		// メニュー
 		List<ButtonInfo> menu = new List<ButtonInfo>();
 		menu.Add(new ButtonInfo(gw.getText("txt_menu_restartgame"), null, VAL_BTN_GAME_RETRY, null));
-		menu.Add(new ButtonInfo(gw.getText("txt_menu_retrygame"), null, VAL_BTN_GAME_AGAIN, null));
+		if(isWinDeal){	// ポーカーは毎回配り直すので同じ配りも無し
+			menu.Add(new ButtonInfo(gw.getText("txt_menu_retrygame"), null, VAL_BTN_GAME_AGAIN, null));
+		}
 		menu.Add(new ButtonInfo(gw.getText("txt_msg_back2gamemode"), null, VAL_BTN_GAME_MODE, null));
 		footer.addButtons(new ButtonInfo(gw.getText("txt_menu_menu"), null, (int)WorkMB.MENU_KIND.POPUP, menu));
 
