@@ -88,6 +88,22 @@ public class PokerTests {
 		Assert.Equal(5000, World.work.progress["restPts"]);
 	}
 
+	[Fact]
+	public void anUndoPutsEveryCardBackInItsSlot() {
+		Battle.start(100000);
+		Battle.hold(4);
+		World.tap(162, 168);
+		Battle.waitFor("sprite card_hold");
+		Battle.hold(4);
+		World.tapOn("button \"Undo\"");
+		World.wait(2);
+		GameFieldMB gf = World.field;
+		for(int x = 0; x < 5; x++) {
+			CardMB c = gf.cards[gf.playField[x, 0].index];
+			Assert.Equal(x + ",0 field", c.fieldX + "," + c.fieldY + (c.fieldKind == 0 ? " field" : " gone"));
+		}
+	}
+
 	[Theory]
 	[InlineData("As Kd 9c 5h 3s", "YOU LOSE...", 0)]
 	[InlineData("Ts Td 2c 5h 8s", "YOU LOSE...", 0)]

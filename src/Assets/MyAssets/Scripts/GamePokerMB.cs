@@ -1251,7 +1251,7 @@ public class GamePokerMB : MonoBehaviour
 	//***	プレイフィールドの座標を再度セットする	***
 	void resetPosPlayField_Poker(){
 		for(int p1=0;p1<gf.playField_h;p1++){
-			for(int p0=0;p0<p1+1;p0++){
+			for(int p0=0;p0<gf.playField_w;p0++){
 				int p = gf.playField[p0,p1].index;
 				if(p >= 0){
 					gf.cards[p].fieldX = p0;
