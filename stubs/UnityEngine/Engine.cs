@@ -76,11 +76,14 @@ namespace UnityEngine {
 				if(c is MonoBehaviour m && m.started && m.enabled && Live(m)) m.Call("Update");
 			}
 
-			GUI.BeginFrame();
-			foreach(GameObject g in Hierarchy()) foreach(Component c in g.components.ToArray()) {
-				if(c is MonoBehaviour m && m.started && m.enabled && Live(m)) {
-					GUI.matrix = Matrix4x4.identity;
-					m.Call("OnGUI");
+			// OnGUI as Unity calls it, once for each event: the frame's input, then the repaint
+			foreach(bool repaint in new[] { false, true }) {
+				GUI.BeginFrame(repaint);
+				foreach(GameObject g in Hierarchy()) foreach(Component c in g.components.ToArray()) {
+					if(c is MonoBehaviour m && m.started && m.enabled && Live(m)) {
+						GUI.matrix = Matrix4x4.identity;
+						m.Call("OnGUI");
+					}
 				}
 			}
 			GUI.EndFrame();

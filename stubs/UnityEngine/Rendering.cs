@@ -59,10 +59,10 @@ namespace UnityEngine {
 
 		internal static List<string> window;	// the modal window of this frame (ScreenText lines)
 		internal static List<string> shown;		// the one the last frame showed
-		static bool inWindow;
+		static bool inWindow, repaint;
 		static Rect area;
 
-		internal static void BeginFrame() { window = null; }
+		internal static void BeginFrame(bool repaintPass) { window = null; repaint = repaintPass; }
 		internal static void EndFrame() { shown = window; }
 
 		public static Rect ModalWindow(int id, Rect clientRect, WindowFunction func, string text, GUIStyle style) {
@@ -81,14 +81,14 @@ namespace UnityEngine {
 			if(inWindow) window.Add("  label \"" + Engine.Escape(text) + "\"");
 		}
 
-		// true in the frame the pointer is released inside it; while a modal window is open only its buttons work
+		// true in the input event of the frame the pointer is released inside it; while a modal window is open only its buttons work
 		public static bool Button(Rect position, string text) {
 			if(inWindow) position = new Rect(area.x + position.x, area.y + position.y, position.width, position.height);
 			if(inWindow) {
 				Vector3 c = matrix.MultiplyPoint(new Vector3(position.x + position.width / 2, position.y + position.height / 2, 0));
 				window.Add("  button \"" + Engine.Escape(text) + "\" " + Engine.Point(new Vector3(c.x - Screen.width / 2, Screen.height - c.y, 0)));
 			}
-			if(!Input.released || !inWindow && (window is not null || shown is not null)) return false;
+			if(repaint || !Input.released || !inWindow && (window is not null || shown is not null)) return false;
 			Vector3 p = matrix.InverseMultiplyPoint(new Vector3(Input.pointer.x + Screen.width / 2, Screen.height - Input.pointer.y, 0));
 			return position.Contains(p);
 		}

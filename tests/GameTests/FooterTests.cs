@@ -1,4 +1,4 @@
-// The footer (job 8) and the pause dialog (job 9), played through Pyramid (and Poker's menu).
+// The footer (job 8) and the pause dialog (job 9), played through Pyramid (and Poker's menu, and the other games' give-up).
 using UnityEngine;
 using Xunit;
 
@@ -125,5 +125,20 @@ public class FooterTests {
 		World.tapOn("button \"Yes\"");
 		Assert.Equal("GameMode", Engine.LoadedScene);
 		Assert.Equal((plays + 1) + " 0", World.work.recordsGame[0]["cntPlay"] + " " + World.work.recordsGame[0]["winStreak"]);
+	}
+
+	[Theory]
+	[InlineData("GameKlondike", 1)]
+	[InlineData("GameSpider", 3)]
+	[InlineData("GamePoker", 6)]
+	public void yesInTheOtherGamesCountsOneLoss(string scene, int mode) {
+		World.work.iGameMode = mode;
+		World.load(scene, 60);
+		int plays = gf.info["cntPlay"];
+		Engine.Back();
+		World.wait(2);
+		World.tapOn("button \"Yes\"");
+		Assert.Equal("GameMode", Engine.LoadedScene);
+		Assert.Equal((plays + 1).ToString(), World.work.recordsGame[mode]["cntPlay"]);
 	}
 }

@@ -163,6 +163,7 @@ public class GameKlondikeMB : MonoBehaviour
 		}
 
 		if( gw.isQuitGame ){
+			gw.isQuitGame = false;
 			gf.resetItemEffectAll();
 			gf.setValueRecordsWhenLose( gw );
 			gman.saveGameStatus();

@@ -104,6 +104,7 @@ public class GamePyramidMB : MonoBehaviour {
 		}
 		
 		if (gw.isQuitGame == true) {
+			gw.isQuitGame = false;
 			gf.resetItemEffectAll();
 			gf.setValueRecordsWhenLose(gw);
 			gman.saveGameStatus();

@@ -170,6 +170,7 @@ public class GameSpiderMB : MonoBehaviour
         // ギブアップ確定後の処理
         if (gw.isQuitGame == true)
         {
+            gw.isQuitGame = false;
             gf.resetItemEffectAll();
             gf.setValueRecordsWhenLose(gw); //失敗の処理を反映させておく
             gman.saveGameStatus();

@@ -216,6 +216,7 @@ public class GamePokerMB : MonoBehaviour
 		///	ゲームやめる時の処理
 		//------------------------------------------
 		if(gw.isQuitGame == true){
+			gw.isQuitGame = false;
 			gf.resetItemEffectAll();
 			gf.setValueRecordsWhenLose(gw);
 			gman.saveGameStatus();			
