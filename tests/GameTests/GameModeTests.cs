@@ -68,6 +68,10 @@ public class GameModeTests {
 
 	[Fact]
 	public void pointsFillTheGaugeAndAFullGaugeClearsTheArea() {
+		setUp(0, 150, 300, 0);
+		World.load("GameMode");
+		Assert.Contains("sprite soldier (0,550)", World.screen());	// at the end of the gauge's road from the first look
+
 		setUp(0, 100, 300, 100);
 		World.load("GameMode");
 		World.wait(30);

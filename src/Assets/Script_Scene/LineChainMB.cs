@@ -74,6 +74,7 @@ public class LineChainMB : MonoBehaviour {
 
 	public void setDrawPercent(float percent) {
 		drawLength = lengthAll * percent;
+		transDrawLine(); // posLast を今の長さに合わせる
 	}
 	// 距離で設定
 	public void setDrawLength(float length) {
