@@ -36,7 +36,7 @@ public class SparkMB : MonoBehaviour {
 		timeRest = frameTime;
 
 		//カウントダウン時に同時に出現しないように乱数を出現
-		randNum = Mathf.FloorToInt(Random.value*20.0f);
+		randNum = Mathf.FloorToInt(Random.value*10.0f);
 	}
 	
 	//火の粉用パラメータ設定

@@ -144,7 +144,7 @@ public class NumbersMB : MonoBehaviour {
 			if(alpha > 1) alpha = 1;
 			foreach(Transform child in transform) {
 				SpriteRenderer sr = child.gameObject.GetComponent<SpriteRenderer>();
-				sr.color = new Color(1, 1, 1, alpha);
+				sr.color = new Color(color.r, color.g, color.b, alpha);
 			}
 		}
 	}

@@ -798,7 +798,7 @@ public class GameKlondikeMB : MonoBehaviour
 					statusTouch = ManagerMB.STATUS_TOUCH_PRESS;
 					break;
 				case (int)ManagerMB.AREA_TOUCH.DECK:
-					if( gf.suuCardsDeck < 1 && gf.cntRetryDeck <= 0 ){
+					if( gf.suuCardsDeck < 1 && ( gf.cntRetryDeck <= 0 || gf.suuCardsAppear < 1 ) ){
 						statusTouch = ManagerMB.STATUS_TOUCH_RECYCL_DECK;
 						break;
 					}

@@ -998,7 +998,7 @@ public class GameSpiderMB : MonoBehaviour
                     break;
                 }
                 
-                if (gf.cards[index].number == 12) {
+                if (gf.cards[index].number == 12 && !gf.playField[x, y].side) {
                     lastKind = gf.cards[index].kind;
                     lastNum = 11;
                     for (i = 1; i < 13; i++) { card[i] = -1; }
