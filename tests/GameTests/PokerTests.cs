@@ -89,7 +89,7 @@ public class PokerTests {
 	}
 
 	[Fact]
-	public void anUndoPutsEveryCardBackInItsSlot() {
+	public void anUndoOrAShowdownLeavesNoCardInAStaleSlot() {
 		Battle.start(100000);
 		Battle.hold(4);
 		World.tap(162, 168);
@@ -102,6 +102,11 @@ public class PokerTests {
 			CardMB c = gf.cards[gf.playField[x, 0].index];
 			Assert.Equal(x + ",0 field", c.fieldX + "," + c.fieldY + (c.fieldKind == 0 ? " field" : " gone"));
 		}
+		Battle.deal("9s 9d 9c 9h 2s");
+		Battle.hold(4);
+		World.tap(0, 168);		// show down with four held: all five leave the field for the attack
+		Battle.waitFor("sprite num32_5");
+		for(int x = 0; x < 5; x++) Assert.Equal(-1, gf.playField[x, 0].index);
 	}
 
 	[Theory]

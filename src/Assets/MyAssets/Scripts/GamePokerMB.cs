@@ -1245,6 +1245,7 @@ public class GamePokerMB : MonoBehaviour
 				gf.playField[p0,1].side = false;
 				gf.playField[p0,0].index = p;
 				gf.playField[p0,0].side = s;
+				gf.cards[p].fieldY = 0;
 			}
 		}
 	}
