@@ -218,9 +218,9 @@ public class WorkMB : MonoBehaviour {
             { ACHIEVE_INDEX.WIN_1ST, new AchieveDataOne(ACHIEVE_KIND.WINNING, 1, "txt_achieve_win_1st") },
             { ACHIEVE_INDEX.WIN_STREAK2, new AchieveDataOne(ACHIEVE_KIND.WIN_STREAK, 2, "txt_achieve_win_streak2") },
             { ACHIEVE_INDEX.WIN_STREAK3, new AchieveDataOne(ACHIEVE_KIND.WIN_STREAK, 3, "txt_achieve_win_streak3") },
-            { ACHIEVE_INDEX.GET_THREE_OF_A_KIND, new AchieveDataOne(ACHIEVE_KIND.GET_HANDS, 3, "txt_achieve_get_3ofakind") },
-            { ACHIEVE_INDEX.GET_STRAIGHT_FLUSH, new AchieveDataOne(ACHIEVE_KIND.GET_HANDS, 8, "txt_achieve_get_straightflush") },
-            { ACHIEVE_INDEX.GET_ROYAL_FLUSH, new AchieveDataOne(ACHIEVE_KIND.GET_HANDS, 9, "txt_achieve_get_royalflush") },
+            { ACHIEVE_INDEX.GET_THREE_OF_A_KIND, new AchieveDataOne(ACHIEVE_KIND.GET_HANDS, (int)POKER_HANDS.THREE_OF_A_KIND, "txt_achieve_get_3ofakind") },
+            { ACHIEVE_INDEX.GET_STRAIGHT_FLUSH, new AchieveDataOne(ACHIEVE_KIND.GET_HANDS, (int)POKER_HANDS.STRAIGHT_FLUSH, "txt_achieve_get_straightflush") },
+            { ACHIEVE_INDEX.GET_ROYAL_FLUSH, new AchieveDataOne(ACHIEVE_KIND.GET_HANDS, (int)POKER_HANDS.ROYAL_FLUSH, "txt_achieve_get_royalflush") },
         };
 
         achieveListGames = new Dictionary<GAME_MODE, AchieveListOne[]> {
@@ -269,7 +269,7 @@ public class WorkMB : MonoBehaviour {
         pathSaveDir = Application.persistentDataPath + "/SaveData";
         if (!Directory.Exists(pathSaveDir)) {
             try {
-                System.IO.Directory.CreateDirectory(pathSaveDir);
+                Directory.CreateDirectory(pathSaveDir);
             } catch (Exception e) {
                 userID = e.ToString();
             }
@@ -388,29 +388,25 @@ public class WorkMB : MonoBehaviour {
     public void setValueRecordsProgress()
     {
         foreach (KeyValuePair<string, int> elem in progress) {
-            int n = progress[elem.Key];
-            recordsProgress[elem.Key] = n.ToString();
+            recordsProgress[elem.Key] = elem.Value.ToString();
         }
     }
     public void setValueRecordsUnlock()
     {
         foreach (KeyValuePair<string, int> elem in unlock) {
-            int n = unlock[elem.Key];
-            recordsUnlock[elem.Key] = n.ToString();
+            recordsUnlock[elem.Key] = elem.Value.ToString();
         }
     }
     public void setValueRecordsItem()
     {
         foreach (KeyValuePair<string, int> elem in item) {
-            int n = item[elem.Key];
-            recordsItem[elem.Key] = n.ToString();
+            recordsItem[elem.Key] = elem.Value.ToString();
         }
     }
     public void setValueRecordsGame(int gameMode, GameFieldMB gfm)
     {
         foreach (KeyValuePair<string, int> elem in gfm.info) {
-            int n = gfm.info[elem.Key];
-            recordsGame[gameMode][elem.Key] = n.ToString();
+            recordsGame[gameMode][elem.Key] = elem.Value.ToString();
         }
         for (int i = 0; i < gfm.achievementWork.Length; ++i) {
             recordsGame[gameMode][gfm.achievementWork[i].index.ToString()] = gfm.achievementWork[i].flag.ToString();
@@ -421,36 +417,36 @@ public class WorkMB : MonoBehaviour {
     {
         int ret = -1;
 
-        switch ((int)achievementInfo[index].kind)
+        switch (achievementInfo[index].kind)
         {
-            case (int)ACHIEVE_KIND.PLAYING:
+            case ACHIEVE_KIND.PLAYING:
             if (gfm.info["cntPlay"] >= achievementInfo[index].value)
             {
                 ret = (int)achievementInfo[index].kind;
             }
             break;
 
-            case (int)ACHIEVE_KIND.WINNING:
+            case ACHIEVE_KIND.WINNING:
             if (gfm.info["cntWin"] >= achievementInfo[index].value)
             {
                 ret = (int)achievementInfo[index].kind;
             }
             break;
 
-            case (int)ACHIEVE_KIND.WIN_STREAK:
+            case ACHIEVE_KIND.WIN_STREAK:
             if (gfm.info["winStreak"] >= achievementInfo[index].value)
             {
                 ret = (int)achievementInfo[index].kind;
             }
             break;
 
-            case (int)ACHIEVE_KIND.CLEAR_TIME:
+            case ACHIEVE_KIND.CLEAR_TIME:
             break;
 
-            case (int)ACHIEVE_KIND.HIGHSCORE:
+            case ACHIEVE_KIND.HIGHSCORE:
             break;
 
-            case (int)ACHIEVE_KIND.GET_HANDS:
+            case ACHIEVE_KIND.GET_HANDS:
             switch (achievementInfo[index].value)
             {
                 case (int)POKER_HANDS.THREE_OF_A_KIND:
@@ -546,8 +542,7 @@ public class WorkMB : MonoBehaviour {
     public string getText(string strKey)
     {
 
-        List<string> tmpList = new List<string>(textLocalize[strKey]);
-        string tmp = tmpList[iGameLanguage];
+        string tmp = textLocalize[strKey][iGameLanguage];
         tmp = tmp.Replace("\\n", "\n");
         return tmp;
 
@@ -556,8 +551,7 @@ public class WorkMB : MonoBehaviour {
     public string getTextWith(string strKey, string strWith)
     {
 
-        List<string> tmpList = new List<string>(textLocalize[strKey]);
-        string tmp = tmpList[iGameLanguage];
+        string tmp = textLocalize[strKey][iGameLanguage];
         string[] tn = tmp.Split('@');
         string ret = tn[0] + strWith + tn[1];
         ret = ret.Replace("\\n", "\n");
@@ -582,11 +576,9 @@ public class WorkMB : MonoBehaviour {
     private string generateID()
     {
         // Create a new ID
-        string guid = string.Empty;
-        guid = _R4() + _R4() + "-" + _R4() + "-" + _R4() + "-" + _R4() + "-" + _R4() + _R4() + _R4() + _R4();
-        return guid;
+        return randomHex4() + randomHex4() + "-" + randomHex4() + "-" + randomHex4() + "-" + randomHex4() + "-" + randomHex4() + randomHex4() + randomHex4() + randomHex4();
     }
-    private string _R4()
+    private string randomHex4()
     {
         return Mathf.FloorToInt((UnityEngine.Random.value) * 0x10000).ToString("x4");
     }
