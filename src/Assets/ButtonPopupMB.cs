@@ -26,7 +26,7 @@ public class ButtonPopupMB : MonoBehaviour
 	void Update () 
 	{
 		//====== OpenMenuがクリック状態のとき ======
-		if(gman.isTouch == 1 && mode == 1 && status == true)
+		if(gman.isTouch == ManagerMB.IS_TOUCH_DOWN && mode == 1 && status == true)
 		{
 			bool isTouchButton = false;
 			Vector2 posTouch = new Vector2(gman.touchNowX, gman.touchNowY);
@@ -71,10 +71,10 @@ public class ButtonPopupMB : MonoBehaviour
 		}
 	}
 
-	private bool isInnerButton(Vector2 pos2, Vector3 pos0, Vector2 size)
+	private bool isInnerButton(Vector2 posTouch, Vector3 posCenter, Vector2 size)
 	{
-		if(pos2.x >= pos0.x - size.x / 2.0f && pos2.x < pos0.x + size.x / 2.0f && 
-		   pos2.y >= pos0.y - size.y / 2.0f && pos2.y < pos0.y + size.y / 2.0f)
+		if(posTouch.x >= posCenter.x - size.x / 2.0f && posTouch.x < posCenter.x + size.x / 2.0f && 
+		   posTouch.y >= posCenter.y - size.y / 2.0f && posTouch.y < posCenter.y + size.y / 2.0f)
 		{
 			return true;
 		}
@@ -101,7 +101,7 @@ public class ButtonPopupMB : MonoBehaviour
 		kind = info.kind;
 		if(this.info.text != null)
 		{
-			Text objText = this.transform.Find("Text").gameObject.GetComponent<Text>() as Text;
+			Text objText = this.transform.Find("Text").gameObject.GetComponent<Text>();
 			objText.text = this.info.text;
 		}
 		if(this.info.sprite_name != null)
@@ -123,7 +123,7 @@ public class ButtonPopupMB : MonoBehaviour
 		kind = -1;
 		if(this.info.text != null)
 		{
-			Text objText = this.transform.Find("Text").gameObject.GetComponent<Text>() as Text;
+			Text objText = this.transform.Find("Text").gameObject.GetComponent<Text>();
 			objText.text = this.info.text;
 		}
 		if(this.info.sprite_name != null)

@@ -34,7 +34,7 @@ public class ButtonPopupOneMB : MonoBehaviour {
 		kind = info.kind;
 		if(info.text != null)
 		{
-			Text objText = this.transform.Find("Text").gameObject.GetComponent<Text>() as Text;
+			Text objText = this.transform.Find("Text").gameObject.GetComponent<Text>();
 			objText.text = info.text;
 		}
 		if(info.sprite_name != null)

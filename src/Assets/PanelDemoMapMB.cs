@@ -16,8 +16,8 @@ public class PanelDemoMapMB : MonoBehaviour
 		dispWorldArea ();
 
 		objChara = this.transform.FindChild ("spSoldier").gameObject;
-		SpriteRenderer obj = objChara.GetComponent<SpriteRenderer> ();
-		obj.renderer.sortingOrder = 1001;
+		SpriteRenderer spr = objChara.GetComponent<SpriteRenderer> ();
+		spr.renderer.sortingOrder = 1001;
 		objChara.SetActive (false);
 	}
 	
@@ -36,8 +36,7 @@ public class PanelDemoMapMB : MonoBehaviour
 		if(line[1] != null)
 		{
 			line[1].setDrawPercent((float)now / (float)max);
-			Vector3 pos = line[1].posLast;
-			objChara.transform.position = pos;
+			objChara.transform.position = line[1].posLast;
 			objChara.SetActive(true);
 		}
 	}

@@ -39,7 +39,7 @@ public class GameModeMB : MonoBehaviour {
 		}
 		
 		// マージン設定
-		gman.setMaskMargin( 0 );
+		gman.setMaskMargin( (int)WorkMB.AREA_MARGIN.DEF );
 		
 		// モード設定
 		if ( gw.progress["area"]==3 ) {
@@ -67,32 +67,32 @@ public class GameModeMB : MonoBehaviour {
 		// ボタンが押されたらゲーム開始
 		if ( gw.retValueButton>=0 ) {
 			switch ( gw.retValueButton ) {
-			case 1:	// クロンダイク１
-	        	gw.iGameMode=1;
+			case (int)WorkMB.GAME_MODE.KLONDIKE:	// クロンダイク１
+	        	gw.iGameMode=(int)WorkMB.GAME_MODE.KLONDIKE;
 				Application.LoadLevel( "GameKlondike" );
 				break;
-			case 2:	// クロンダイク３
-	        	gw.iGameMode=2;
+			case (int)WorkMB.GAME_MODE.KLONDIKE2:	// クロンダイク３
+	        	gw.iGameMode=(int)WorkMB.GAME_MODE.KLONDIKE2;
 				Application.LoadLevel( "GameKlondike" );
 				break;
-			case 3:	// スパイダー１
-	        	gw.iGameMode=3;
+			case (int)WorkMB.GAME_MODE.SPIDER1:	// スパイダー１
+	        	gw.iGameMode=(int)WorkMB.GAME_MODE.SPIDER1;
 				Application.LoadLevel( "GameSpider" );
 				break;
-			case 4:	// スパイダー２
-	        	gw.iGameMode=4;
+			case (int)WorkMB.GAME_MODE.SPIDER2:	// スパイダー２
+	        	gw.iGameMode=(int)WorkMB.GAME_MODE.SPIDER2;
 				Application.LoadLevel( "GameSpider" );
 				break;
-			case 5:	// スパイダー４
-	        	gw.iGameMode=5;
+			case (int)WorkMB.GAME_MODE.SPIDER4:	// スパイダー４
+	        	gw.iGameMode=(int)WorkMB.GAME_MODE.SPIDER4;
 				Application.LoadLevel( "GameSpider" );
 				break;
-			case 6:	// ポーカーソリティア
-	        	gw.iGameMode=6;
+			case (int)WorkMB.GAME_MODE.POKER:	// ポーカーソリティア
+	        	gw.iGameMode=(int)WorkMB.GAME_MODE.POKER;
 				Application.LoadLevel( "GamePoker" );
 				break;
 			default:// ピラミッド
-	        	gw.iGameMode=0;
+	        	gw.iGameMode=(int)WorkMB.GAME_MODE.PYRAMID;
 				Application.LoadLevel( "GamePyramid" );
 				break;
 			}
@@ -177,8 +177,8 @@ public class GameModeMB : MonoBehaviour {
 			} else {
 				// エリア制覇まで行ったとき
 				{	// 情報パネル表示
-					GameObject objPanel=(GameObject)Resources.Load( "Game/PanelInfo" );
-					objInfo=GameObject.Instantiate( objPanel, new Vector3(0,630,0), transform.rotation ) as GameObject;
+					GameObject objPanelSrc=(GameObject)Resources.Load( "Game/PanelInfo" );
+					objInfo=GameObject.Instantiate( objPanelSrc, new Vector3(0,630,0), transform.rotation ) as GameObject;
 					objInfo.transform.SetParent( objCanvas.transform );
 					PanelInfoMB sipl=objInfo.GetComponent<PanelInfoMB>();
 					sipl.setTextInfo( gw.getText( "txt_msg_areaclear" ) );
@@ -321,8 +321,8 @@ public class GameModeMB : MonoBehaviour {
 					pdb2.objChara[1].transform.localPosition=pos;
 				} else {
 					{	// 情報パネル表示
-						GameObject objPanel=(GameObject)Resources.Load( "Game/PanelInfo" );
-						objInfo=GameObject.Instantiate( objPanel, new Vector3(0,630,0), transform.rotation ) as GameObject;
+						GameObject objPanelSrc=(GameObject)Resources.Load( "Game/PanelInfo" );
+						objInfo=GameObject.Instantiate( objPanelSrc, new Vector3(0,630,0), transform.rotation ) as GameObject;
 						objInfo.transform.SetParent( objCanvas.transform );
 						PanelInfoMB sipl=objInfo.GetComponent<PanelInfoMB>();
 						sipl.setTextInfo( gw.getText( "txt_msg_bossappear" ) );
@@ -394,8 +394,8 @@ public class GameModeMB : MonoBehaviour {
 			} else {
 				// エリア制覇まで行ったとき
 				{	// 情報パネル表示
-					GameObject objPanel=(GameObject)Resources.Load( "Game/PanelInfo" );
-					objInfo=GameObject.Instantiate( objPanel, new Vector3(0,630,0), transform.rotation ) as GameObject;
+					GameObject objPanelSrc=(GameObject)Resources.Load( "Game/PanelInfo" );
+					objInfo=GameObject.Instantiate( objPanelSrc, new Vector3(0,630,0), transform.rotation ) as GameObject;
 					objInfo.transform.SetParent( objCanvas.transform );
 					PanelInfoMB sipl=objInfo.GetComponent<PanelInfoMB>();
 					sipl.setTextInfo( gw.getText( "txt_msg_bossclear" ) );
@@ -493,8 +493,8 @@ public class GameModeMB : MonoBehaviour {
 		}
 		if ( objPanel[1]!=null ) {
 			// ゲージの伸び率をセットする
-			PanelDemoBossMB pdm=objPanel[1].GetComponent<PanelDemoBossMB>();
-			pdm.dispMapProgress( nowExp, maxExp );
+			PanelDemoBossMB pdb=objPanel[1].GetComponent<PanelDemoBossMB>();
+			pdb.dispMapProgress( nowExp, maxExp );
 			objPanel[1].SetActive( true );
 		}
 	}
@@ -551,8 +551,8 @@ public class GameModeMB : MonoBehaviour {
 		msg+="\n";
 		msg+=gw.getTextWith( "txt_msg_countholditem", suu.ToString() );
 		
-		GameObject objPanel=(GameObject)Resources.Load( "Game/PanelGetItem" );
-		GameObject obj=GameObject.Instantiate( objPanel, pos, transform.rotation ) as GameObject;
+		GameObject objPanelSrc=(GameObject)Resources.Load( "Game/PanelGetItem" );
+		GameObject obj=GameObject.Instantiate( objPanelSrc, pos, transform.rotation ) as GameObject;
 		obj.transform.SetParent( parent.transform );
 		
 		PanelAchievementMB item=obj.GetComponent<PanelAchievementMB>();

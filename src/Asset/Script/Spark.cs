@@ -94,7 +94,7 @@ public class SparkMB : MonoBehaviour {
 		}
 		
 		//不透明度設定
-		float opacity = 1.0f*((float)timeRest/(float)frameTime);
+		float opacity = (float)timeRest/frameTime;
 
 		//出現が重ならないように
 		if(gw.gcount%10 == randNum)

@@ -27,7 +27,7 @@ public class TitleMB : MonoBehaviour {
 			admobObj.GetComponent<AdMobManager>().show();
 			GameObject.Find("Manager").GetComponent<ManagerMB>().setMaskMargin(1);
 		}else{
-			GameObject.Find("Manager").GetComponent<ManagerMB>().setMaskMargin(0);
+			GameObject.Find("Manager").GetComponent<ManagerMB>().setMaskMargin((int)WorkMB.AREA_MARGIN.DEF);
 		}
 	}
 	

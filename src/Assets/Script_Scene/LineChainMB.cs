@@ -51,7 +51,7 @@ public class LineChainMB : MonoBehaviour {
 		for(int i=0; i<suuLine; i++) {
 			Vector3 tmp = new Vector3(posPoint[i+1].x - posPoint[i].x, posPoint[i+1].y - posPoint[i].y, posPoint[i+1].z - posPoint[i].z);
 			axis[i] = tmp.normalized;
-			angle[i] = (float)Mathf.Atan2(axis[i].y, axis[i].x);
+			angle[i] = Mathf.Atan2(axis[i].y, axis[i].x);
 			lengthLine[i] = tmp.magnitude;
 			distLine[i] = lengthAll;
 			lengthAll += lengthLine[i];
@@ -101,7 +101,7 @@ public class LineChainMB : MonoBehaviour {
 		for(int i=0; i<suuLine; i++) {
 			Vector3 tmp = new Vector3(posPoint[i+1].x - posPoint[i].x, posPoint[i+1].y - posPoint[i].y, posPoint[i+1].z - posPoint[i].z);
 			axis[i] = tmp.normalized;
-			angle[i] = (float)Mathf.Atan2(axis[i].y, axis[i].x);
+			angle[i] = Mathf.Atan2(axis[i].y, axis[i].x);
 			lengthLine[i] = tmp.magnitude;
 			distLine[i] = lengthAll;
 			lengthAll += lengthLine[i];

@@ -24,8 +24,7 @@ public class NumbersMB : MonoBehaviour {
 	public void setValue(int value) {
 		if(value != number) {
 			number = value;
-			string va = number.ToString();
-			digits = va.Length; // 数字の位の数
+			digits = number.ToString().Length; // 数字の位の数
 			isChanged = true;
 		}
 	}

@@ -65,10 +65,10 @@ public class PanelGameClearMB : MonoBehaviour
 	}
 
 	public void onClickButtonReturn() {
-		gw.retValueButton = 7;
+		gw.retValueButton = ManagerMB.VAL_BTN_GAME_MODE;
 	}
 	public void onClickButtonRestart() {
-		gw.retValueButton = 5;
+		gw.retValueButton = ManagerMB.VAL_BTN_GAME_RETRY;
 	}
 	public void setInvisibluButton() {
 		// ボタン類を非表示にする

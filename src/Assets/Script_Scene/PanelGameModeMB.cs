@@ -30,36 +30,36 @@ public class PanelGameModeMB : MonoBehaviour
 		ManagerMB.ButtonInfo myitem;
 		List<ManagerMB.ButtonInfo> sublist;
 		
-		myitem = new ManagerMB.ButtonInfo(string.Empty, gw.getImageName("bPyramid2"), 0, null);
+		myitem = new ManagerMB.ButtonInfo(string.Empty, gw.getImageName("bPyramid2"), (int)WorkMB.GAME_MODE.PYRAMID, null);
 		addButtons(myitem);
 		if(gw.unlock[WorkMB.GAME_MODE.KLONDIKE2.ToString()] == 1) {
 			sublist = new List<ManagerMB.ButtonInfo>();
-			sublist.Add(new ManagerMB.ButtonInfo(gw.getText("txt_menu_klondike1"), null, 1, null));
-			sublist.Add(new ManagerMB.ButtonInfo(gw.getText("txt_menu_klondike2"), null, 2, null));
+			sublist.Add(new ManagerMB.ButtonInfo(gw.getText("txt_menu_klondike1"), null, (int)WorkMB.GAME_MODE.KLONDIKE, null));
+			sublist.Add(new ManagerMB.ButtonInfo(gw.getText("txt_menu_klondike2"), null, (int)WorkMB.GAME_MODE.KLONDIKE2, null));
 			// 解禁されているとき
-			myitem = new ManagerMB.ButtonInfo(string.Empty, gw.getImageName("bKlondike2"), 1, sublist);
+			myitem = new ManagerMB.ButtonInfo(string.Empty, gw.getImageName("bKlondike2"), (int)WorkMB.GAME_MODE.KLONDIKE, sublist);
 		} else {
 			// ロックされているとき
-			myitem = new ManagerMB.ButtonInfo(string.Empty, gw.getImageName("bKlondike2"), 1, null);
+			myitem = new ManagerMB.ButtonInfo(string.Empty, gw.getImageName("bKlondike2"), (int)WorkMB.GAME_MODE.KLONDIKE, null);
 		}
 		addButtons(myitem);
 		if(gw.unlock[WorkMB.GAME_MODE.SPIDER2.ToString()] == 1) {
 			sublist = new List<ManagerMB.ButtonInfo>();
-			sublist.Add(new ManagerMB.ButtonInfo(gw.getText("txt_menu_spider1"), null, 3, null));
-			sublist.Add(new ManagerMB.ButtonInfo(gw.getText("txt_menu_spider2"), null, 4, null));
+			sublist.Add(new ManagerMB.ButtonInfo(gw.getText("txt_menu_spider1"), null, (int)WorkMB.GAME_MODE.SPIDER1, null));
+			sublist.Add(new ManagerMB.ButtonInfo(gw.getText("txt_menu_spider2"), null, (int)WorkMB.GAME_MODE.SPIDER2, null));
 			// 解禁されているとき
 			if(gw.unlock[WorkMB.GAME_MODE.SPIDER4.ToString()] == 1) {
-				sublist.Add(new ManagerMB.ButtonInfo(gw.getText("txt_menu_spider4"), null, 5, null));
+				sublist.Add(new ManagerMB.ButtonInfo(gw.getText("txt_menu_spider4"), null, (int)WorkMB.GAME_MODE.SPIDER4, null));
 			}
-			myitem = new ManagerMB.ButtonInfo(string.Empty, gw.getImageName("bSpider2"), 3, sublist);
+			myitem = new ManagerMB.ButtonInfo(string.Empty, gw.getImageName("bSpider2"), (int)WorkMB.GAME_MODE.SPIDER1, sublist);
 		} else {
 			// ロックされているとき
-			myitem = new ManagerMB.ButtonInfo(string.Empty, gw.getImageName("bSpider2"), 3, null);
+			myitem = new ManagerMB.ButtonInfo(string.Empty, gw.getImageName("bSpider2"), (int)WorkMB.GAME_MODE.SPIDER1, null);
 		}
 		addButtons(myitem);
 		if(mode == 1 || gw.unlock[WorkMB.GAME_MODE.POKER.ToString()] == 1) {
 			// 非安全モードかポーカー解禁されている
-			myitem = new ManagerMB.ButtonInfo(string.Empty, gw.getImageName("bPoker2"), 6, null);
+			myitem = new ManagerMB.ButtonInfo(string.Empty, gw.getImageName("bPoker2"), (int)WorkMB.GAME_MODE.POKER, null);
 			addButtons(myitem);
 		}
 		

@@ -44,8 +44,8 @@ public class PanelInfoMB : MonoBehaviour
 	// メッセージのテキストを設定する
 	public void setTextInfo(string text) {
 		// 表示テキストの設定
-		var Text = transform.FindChild("TextInfo").gameObject.GetComponent<Text>();
-		Text.text = text;
+		var objText = transform.FindChild("TextInfo").gameObject.GetComponent<Text>();
+		objText.text = text;
 	}
 
 	// 色を設定する

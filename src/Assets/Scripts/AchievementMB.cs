@@ -13,7 +13,7 @@ public class AchievementMB : MonoBehaviour {
 		gw=GameObject.Find("Work").GetComponent<WorkMB>();
 		mode=0;
 		initPanelListAchievement();
-		GameObject.Find("Manager").GetComponent<ManagerMB>().setMaskMargin(0);
+		GameObject.Find("Manager").GetComponent<ManagerMB>().setMaskMargin((int)WorkMB.AREA_MARGIN.DEF);
 	}
 
 	void Update () {

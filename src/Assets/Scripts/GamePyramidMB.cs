@@ -62,7 +62,7 @@ public class GamePyramidMB : MonoBehaviour {
 		objFooter.transform.SetParent(objCanvas.transform);
 
 		gw.retValueButton = 0;
-		gman.setMaskMargin(0);
+		gman.setMaskMargin((int)WorkMB.AREA_MARGIN.DEF);
 		
 		gf.initCards1st(52, 4, 0.634f);
 		gman.initRandomSeed(-1);

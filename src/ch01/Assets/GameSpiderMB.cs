@@ -97,7 +97,7 @@ public class GameSpiderMB : MonoBehaviour
         gw.retValueButton = 0;
         
         // マスクの設定
-        gman.setMaskMargin(0);
+        gman.setMaskMargin((int)WorkMB.AREA_MARGIN.DEF);
         
         // カード１枚読込み
         switch(gw.iGameMode) {

@@ -148,7 +148,7 @@ public class GamePokerMB : MonoBehaviour
 		objFooter.transform.SetParent(objCanvas.transform);
 		gw.retValueButton = 0;
 		//
-		gman.setMaskMargin(0);
+		gman.setMaskMargin((int)WorkMB.AREA_MARGIN.DEF);
 		//-------------------------------------------
 		///　フィールドの基本設定
 		//-------------------------------------------
