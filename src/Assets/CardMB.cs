@@ -107,12 +107,12 @@ public class CardMB : MonoBehaviour {
 		selectSize_h = 170.0f;
 	}
 
-	public void setStatusSelected(int kind)
+	public void setStatusSelected(int selectStatus)
 	{
-		selected = kind;
-		switch(kind)
+		selected = selectStatus;
+		switch(selectStatus)
 		{
-		case 0:
+		case ManagerMB.SELECT_STATUS.NORMAL:
 			GameObject objTop = this.transform.FindChild ("wakuTop").gameObject;
 			if(objTop != null)
 			{
@@ -129,7 +129,7 @@ public class CardMB : MonoBehaviour {
 				objMid.SetActive (false);
 			}
 			break;
-		case 1:
+		case ManagerMB.SELECT_STATUS.FRAME_CARDS:
 			objTop = this.transform.FindChild ("wakuTop").gameObject;
 			if(objTop != null)
 			{
@@ -163,7 +163,7 @@ public class CardMB : MonoBehaviour {
 				objMid.transform.localPosition = posMid;
 			}
 			break;
-		case 2:
+		case ManagerMB.SELECT_STATUS.SELF_SIDE:
 			objTop = this.transform.FindChild ("wakuTop").gameObject;
 			if(objTop != null)
 			{
@@ -207,7 +207,7 @@ public class CardMB : MonoBehaviour {
 		countMove = 0;
 		status = 0;
 		setSpriteCard ();
-		setStatusSelected (0);
+		setStatusSelected (ManagerMB.SELECT_STATUS.NORMAL);
 	}
 
 	// Update is called once per frame

@@ -38,7 +38,7 @@ public class GamePyramidMB : MonoBehaviour {
 		sdm = GameObject.Find("Sound").GetComponent<SoundMB>();
 
 		if (gw.iGameMode < 0) {
-			gw.iGameMode = 0;
+			gw.iGameMode = (int)WorkMB.GAME_MODE.PYRAMID;
 		}
 		gw.gameMode = (WorkMB.GAME_MODE)gw.iGameMode;
 		gman.initAchievementWork(gf);
@@ -61,7 +61,7 @@ public class GamePyramidMB : MonoBehaviour {
 		objFooter = gman.setMenuFooterCommon(this.transform, gf.colorMenuBase, gf.colorMenuButton);
 		objFooter.transform.SetParent(objCanvas.transform);
 
-		gw.retValueButton = 0;
+		gw.retValueButton = ManagerMB.VAL_BTN_NONE;
 		gman.setMaskMargin((int)WorkMB.AREA_MARGIN.DEF);
 		
 		gf.initCards1st(52, 4, 0.634f);
@@ -110,7 +110,7 @@ public class GamePyramidMB : MonoBehaviour {
 			gman.saveGameStatus();
 			gman.saveDataToNCMB();
 			
-			gw.retValueButton = 0;
+			gw.retValueButton = ManagerMB.VAL_BTN_NONE;
 			Application.LoadLevel("GameMode");
 			return;
 		}
@@ -122,7 +122,7 @@ public class GamePyramidMB : MonoBehaviour {
 
 		if (objFooter.GetComponent<PanelMenuFooterMB>().isActiveMenu()) {
 			switch(gw.retValueButton) {
-			case 4:		//Undo
+			case ManagerMB.VAL_BTN_YMOVER_UNDO:		//Undo
 				if(gf.flagUndo != 0 || gf.cntUndo > 0) {
 					if(gameStep0 >= 2 && gameStep0 <= 3) {
 						if(gf.cntUndo > 0) {
@@ -132,40 +132,40 @@ public class GamePyramidMB : MonoBehaviour {
 						gameStep1 = 3;
 					}
 				}
-				gw.retValueButton = 0;
+				gw.retValueButton = ManagerMB.VAL_BTN_NONE;
 				break;
-			case 5:		//Retry
+			case ManagerMB.VAL_BTN_GAME_RETRY:		//Retry
 				gw.randomSeed = -1;
 				gf.resetItemEffectAll();
 				gf.setValueRecordsWhenLose(gw);
 				gman.saveGameStatus();
 				gman.saveDataToNCMB();
 				
-				gw.retValueButton = 0;
+				gw.retValueButton = ManagerMB.VAL_BTN_NONE;
 				gameStep0 = 0;
 				gameStep1 = 0;
 				break;
-			case 6:		//New Game
+			case ManagerMB.VAL_BTN_GAME_AGAIN:		//New Game
 				gf.setValueRecordsWhenLose(gw);
 				gman.saveGameStatus();
 				gman.saveDataToNCMB();
 				
-				gw.retValueButton = 0;
+				gw.retValueButton = ManagerMB.VAL_BTN_NONE;
 				gameStep0 = 0;
 				gameStep1 = 0;
 				break;
 
-			case 7:		//Quit
+			case ManagerMB.VAL_BTN_GAME_MODE:		//Quit
 				gf.resetItemEffectAll();
 				gf.setValueRecordsWhenLose(gw);
 				gman.saveGameStatus();
 				gman.saveDataToNCMB();
 				
-				gw.retValueButton = 0;
+				gw.retValueButton = ManagerMB.VAL_BTN_NONE;
 				Application.LoadLevel("GameMode");
 				break;
 
-			case 8:		//Use Item Undo
+			case ManagerMB.VAL_BTN_ITEM_UNDOSET:		//Use Item Undo
 				if(gw.item["undo"] > 0 && gf.flagUndo != 1) {
 					gw.item["undo"] = gw.item["undo"] - 1;
 					gf.flagUndo = 1;
@@ -182,7 +182,7 @@ public class GamePyramidMB : MonoBehaviour {
 					initDisplayScore();
 				}
 				break;
-			case 9:		//Use Item Skeleton
+			case ManagerMB.VAL_BTN_ITEM_SKELETONSET:		//Use Item Skeleton
 				if(gw.item["skeleton"] > 0 && gf.flagSkeleton != 1) {
 					gw.item["skeleton"] = gw.item["skeleton"] - 1;
 					gf.flagSkeleton = 1;
@@ -200,7 +200,7 @@ public class GamePyramidMB : MonoBehaviour {
 					initDisplayScore();
 				}
 				break;
-			case 10:	//Use Item WinDeal
+			case ManagerMB.VAL_BTN_ITEM_WINDEALSET:	//Use Item WinDeal
 				if(gw.item["windeal"] > 0) {
 					gw.item["windeal"] = gw.item["windeal"] - 1;
 					gf.flagWinDeal = 1;
@@ -218,7 +218,7 @@ public class GamePyramidMB : MonoBehaviour {
 					gman.saveGameStatus();
 					gman.saveDataToNCMB();
 					
-					gw.retValueButton = 0;
+					gw.retValueButton = ManagerMB.VAL_BTN_NONE;
 					gameStep0 = 0;
 					gameStep1 = 0;
 				}
@@ -230,7 +230,7 @@ public class GamePyramidMB : MonoBehaviour {
 		
 		case 0:		//init Game
 			gw.isButtonGameNow = false;
-			gw.retValueButton = 0;
+			gw.retValueButton = ManagerMB.VAL_BTN_NONE;
 			objFooter.GetComponent<PanelMenuFooterMB>().setActiveMenu(true);
 			gf.clearHistory();
 			System.GC.Collect();
@@ -256,7 +256,6 @@ public class GamePyramidMB : MonoBehaviour {
 			gameStep1 = 0;
 			break;
 		case 1:		//transDemo_MakeingField
-			ret = false;
 			ret = transDemo_MakingField_Pyramid();
 			if (ret == true) {
 				gf.pushHistory();
@@ -300,11 +299,11 @@ public class GamePyramidMB : MonoBehaviour {
 				res = checkStatusGame_Pyramid();
 				switch(res) {
 
-				case 0:		//next touch action
+				case (int)ManagerMB.CHK_STATUS.NOT_WIN_YET:		//next touch action
 					pts += openCardsAfterMoving_Pyramid();
 					gameStep1 = 0;
 					break;
-				case 2:		//finish game
+				case (int)ManagerMB.CHK_STATUS.WIN:		//finish game
 					pts += 100;
 					gameStep0 = 4;	//game clear
 					gameStep1 = 0;
@@ -362,7 +361,7 @@ public class GamePyramidMB : MonoBehaviour {
 				objPanel.transform.SetParent(objCanvas.transform);
 				objFooter.GetComponent<PanelMenuFooterMB>().setActiveMenu(false);
 
-				gw.retValueButton = 0;
+				gw.retValueButton = ManagerMB.VAL_BTN_NONE;
 				count = 105;
 				gameStep1 = 1;
 				break;
@@ -398,14 +397,14 @@ public class GamePyramidMB : MonoBehaviour {
 				}
 				break;
 			case 2:
-				if(gw.retValueButton == 7) {
-					gw.retValueButton = 0;
+				if(gw.retValueButton == ManagerMB.VAL_BTN_GAME_MODE) {
+					gw.retValueButton = ManagerMB.VAL_BTN_NONE;
 					objPanel.transform.SetParent(null);
 					Destroy(objPanel);
 					Application.LoadLevel("GameMode");
 				}
-				else if(gw.retValueButton == 5) {
-					gw.retValueButton = 0;
+				else if(gw.retValueButton == ManagerMB.VAL_BTN_GAME_RETRY) {
+					gw.retValueButton = ManagerMB.VAL_BTN_NONE;
 					objPanel.transform.SetParent(null);
 					Destroy(objPanel);
 					
@@ -478,9 +477,9 @@ public class GamePyramidMB : MonoBehaviour {
 		gf.areaTouch = new GameFieldMB.AreaTouch[gf.suuAreaTouch];
 		Vector3 pos0 = getPosOne_cardsAppear(0);
 		Vector3 pos1 = getPosOne_cardsDeck(0);
-		gf.areaTouch[0] = new GameFieldMB.AreaTouch((int)pos0.x, (int)pos0.y, (int)gf.dispCard_w / 2, (int)gf.dispCard_h / 2, 1);
-		gf.areaTouch[1] = new GameFieldMB.AreaTouch((int)pos1.x, (int)pos1.y, (int)gf.dispCard_w / 2, (int)gf.dispCard_h / 2, 2);
-		gf.areaTouch[2] = new GameFieldMB.AreaTouch(0, 480, 320, 480, 0);
+		gf.areaTouch[0] = new GameFieldMB.AreaTouch((int)pos0.x, (int)pos0.y, (int)gf.dispCard_w / 2, (int)gf.dispCard_h / 2, (int)ManagerMB.AREA_TOUCH.APPEAR);
+		gf.areaTouch[1] = new GameFieldMB.AreaTouch((int)pos1.x, (int)pos1.y, (int)gf.dispCard_w / 2, (int)gf.dispCard_h / 2, (int)ManagerMB.AREA_TOUCH.DECK);
+		gf.areaTouch[2] = new GameFieldMB.AreaTouch(0, 480, 320, 480, (int)ManagerMB.AREA_TOUCH.PLAY_FIELD);
 	}
 
 	/*
@@ -500,8 +499,8 @@ public class GamePyramidMB : MonoBehaviour {
 				if(index >= 0) {
 					gf.cards[index].transform.position = getPosOne_cardsDeck(i);
 					gf.cards[index].setSortingOrder(300 + i*2);
-					gf.cards[index].selected = 0;
-					gf.cards[index].fieldKind = 3;
+					gf.cards[index].selected = ManagerMB.SELECT_STATUS.NORMAL;
+					gf.cards[index].fieldKind = (int)ManagerMB.FIELD_KIND.DECK;
 				}
 			}
 			demoStep0 = 1;
@@ -524,8 +523,8 @@ public class GamePyramidMB : MonoBehaviour {
 					gf.cards[index].setSide(true);
 					gf.cards[index].fieldX = x;
 					gf.cards[index].fieldY = y;
-					gf.cards[index].fieldKind = 0;
-					gf.cards[index].selected = 0;
+					gf.cards[index].fieldKind = (int)ManagerMB.FIELD_KIND.PLAY_FIELD;
+					gf.cards[index].selected = ManagerMB.SELECT_STATUS.NORMAL;
 					gf.cards[index].posTarget = getPosOne_playField(x, y);
 					gf.cards[index].setSortingOrder(600 + y*2);
 					gf.cards[index].countMove = 15;
@@ -570,7 +569,7 @@ public class GamePyramidMB : MonoBehaviour {
 	}
 
 	private int transTouchCard_Pyramid() {
-		int retAction, touchNow, flag;
+		int retAction, touchNow, index;
 		int i, res, numTouchs;
 		int[,] resCards;
 		
@@ -584,7 +583,7 @@ public class GamePyramidMB : MonoBehaviour {
 			if(touchNow == 0) {
 				break;
 			}
-			statusTouch = 4;	//disable touch
+			statusTouch = ManagerMB.STATUS_TOUCH_DOWN;	//disable touch
 			
 			for (i = 0; i < gf.suuAreaTouch; i++) {
 				res = gf.areaTouch[i].isHit(gman.touchNowX, gman.touchNowY, 1, 1);
@@ -593,71 +592,71 @@ public class GamePyramidMB : MonoBehaviour {
 				}
 				
 				switch (res) {
-				case 0:
+				case (int)ManagerMB.AREA_TOUCH.PLAY_FIELD:
 					resCards = new int[gf.suuCards, 2];
 					numTouchs = gf.getHitCardsFromPlayField(-1, 
-						new Vector3((float)gman.touchNowX, (float)gman.touchNowY, 1.0f),
+						new Vector3(gman.touchNowX, gman.touchNowY, 1.0f),
 						(int)gf.dispCard_w / 2, (int) gf.dispCard_h / 2,
 						resCards);
 					if(numTouchs > 0) {
-						flag = resCards[0, 0];
-						gf.tmpMove[0].index = flag;
+						index = resCards[0, 0];
+						gf.tmpMove[0].index = index;
 						gf.suuTmpMove = 1;
-						statusTouch = 1;
+						statusTouch = ManagerMB.STATUS_TOUCH_PRESS;
 					}
 					break;
-				case 1:
+				case (int)ManagerMB.AREA_TOUCH.APPEAR:
 					if(gf.suuCardsAppear <= 0) {
 						break;
 					}
-					flag = gf.cardsAppear[gf.suuCardsAppear-1].index;
-					if(flag < 0) {
+					index = gf.cardsAppear[gf.suuCardsAppear-1].index;
+					if(index < 0) {
 						break;
 					}
-					if(gf.cards[flag].side == true) {
+					if(gf.cards[index].side == true) {
 						break;
 					}
-					gf.tmpMove[0].index = flag;
+					gf.tmpMove[0].index = index;
 					gf.suuTmpMove = 1;
-					statusTouch = 1;
+					statusTouch = ManagerMB.STATUS_TOUCH_PRESS;
 					break;
-				case 2:
+				case (int)ManagerMB.AREA_TOUCH.DECK:
 					if(gf.suuCardsDeck <= 0 && gf.cntRetryDeck <= 0) {
-						statusTouch = 3;
+						statusTouch = ManagerMB.STATUS_TOUCH_RECYCL_DECK;
 					}
 					else {
 						gf.pushHistory();
 						if(gf.cntUndo < gf.cntUndoMax) {
 							gf.cntUndo += 1;
 						}
-						flag = gf.drawNextCard();
-						if(flag < 0) {
+						index = gf.drawNextCard();
+						if(index < 0) {
 							while(gf.suuCardsAppear > 0) {
-								flag = gf.cardsAppear[gf.suuCardsAppear-1].index;
-								if(flag < 0) {
+								index = gf.cardsAppear[gf.suuCardsAppear-1].index;
+								if(index < 0) {
 									break;
 								}
 								gf.cardsAppear[gf.suuCardsAppear-1].index = -1;
 								gf.cardsAppear[gf.suuCardsAppear-1].side = false;
 								gf.suuCardsAppear -= 1;
-								gf.cardsDeck[gf.suuCardsDeck].index = flag;
+								gf.cardsDeck[gf.suuCardsDeck].index = index;
 								gf.cardsDeck[gf.suuCardsDeck].side = true;
 								gf.suuCardsDeck += 1;
 							}
 							resetPosCardsDeck_Pyramid();
 							
-							flag = gf.drawNextCard();
-							if(flag >= 0) {
-								setCard_move2appear(flag);
+							index = gf.drawNextCard();
+							if(index >= 0) {
+								setCard_move2appear(index);
 								sdm.playSE(SoundMB.SE_KIND.CARD_OPEN);
 							}
 							gf.cntRetryDeck -= 1;
-							statusTouch = 2;
+							statusTouch = ManagerMB.STATUS_TOUCH_DECK_TOTOP;
 						}
 						else {
-							setCard_move2appear(flag);
+							setCard_move2appear(index);
 							sdm.playSE(SoundMB.SE_KIND.CARD_OPEN);
-							statusTouch = 2;
+							statusTouch = ManagerMB.STATUS_TOUCH_DECK_TOTOP;
 						}
 					}
 					break;
@@ -668,23 +667,23 @@ public class GamePyramidMB : MonoBehaviour {
 				}
 			}
 			break;
-		case 1:		//select 1 card
+		case ManagerMB.STATUS_TOUCH_PRESS:		//select 1 card
 			for(i=0; i<gf.suuCards; i++) {
 				gf.cards[i].selectSize_h = gf.orgCard_h;
-				gf.cards[i].setStatusSelected(0);
+				gf.cards[i].setStatusSelected(ManagerMB.SELECT_STATUS.NORMAL);
 			}
 			
-			if(touchNow == 1) {
-				flag = gf.tmpMove[0].index;
-				gf.cards[flag].transform.position = new Vector3((float)gman.touchNowX, (float)gman.touchNowY, 1);
-				gf.cards[flag].setSortingOrder(1200);
-				gf.cards[flag].selectSize_h = gf.orgCard_h;
-				gf.cards[flag].setStatusSelected(1);
+			if(touchNow == ManagerMB.IS_TOUCH_DOWN) {
+				index = gf.tmpMove[0].index;
+				gf.cards[index].transform.position = new Vector3(gman.touchNowX, gman.touchNowY, 1);
+				gf.cards[index].setSortingOrder(ManagerMB.SORTING.MOVECARD);
+				gf.cards[index].selectSize_h = gf.orgCard_h;
+				gf.cards[index].setStatusSelected(ManagerMB.SELECT_STATUS.FRAME_CARDS);
 			}
 			
-			flag = gf.tmpMove[0].index;
-			if (gf.cards[flag].number == 12) {	//only King
-				if (touchNow == 1) {
+			index = gf.tmpMove[0].index;
+			if (gf.cards[index].number == 12) {	//only King
+				if (touchNow == ManagerMB.IS_TOUCH_DOWN) {
 					break;
 				}
 				else {
@@ -693,9 +692,9 @@ public class GamePyramidMB : MonoBehaviour {
 						gf.cntUndo += 1;
 					}
 					
-					setCard_move2finish(flag);
+					setCard_move2finish(index);
 					
-					setPosTarget_cardsAppear(5);
+					setPosTarget_cardsAppear(ManagerMB.MOVESPEED.NORMAL);
 					
 					pts += 3;
 
@@ -705,22 +704,22 @@ public class GamePyramidMB : MonoBehaviour {
 				}
 			}
 			else {
-				i = isTotal13(flag);
+				i = getPairTotal13(index);
 				if(i < 0) {
-					if (touchNow == 1) {
+					if (touchNow == ManagerMB.IS_TOUCH_DOWN) {
 						break;
 					}
 					else {
-						switch (gf.cards[flag].fieldKind) {
-						case 0:
-							setPosTarget_playField(10);
+						switch (gf.cards[index].fieldKind) {
+						case (int)ManagerMB.FIELD_KIND.PLAY_FIELD:
+							setPosTarget_playField(ManagerMB.MOVESPEED.SLOW);
 							break;
-						case 1:
-							setPosTarget_cardsAppear(10);
+						case (int)ManagerMB.FIELD_KIND.APPEAR:
+							setPosTarget_cardsAppear(ManagerMB.MOVESPEED.SLOW);
 							break;
-						case 2:	//すでにクリア済みのカードは動かさない
+						case (int)ManagerMB.FIELD_KIND.FINISH:	//すでにクリア済みのカードは動かさない
 							break;
-						case 3:	//山札のカードはすでにタッチ判定ではねています
+						case (int)ManagerMB.FIELD_KIND.DECK:	//山札のカードはすでにタッチ判定ではねています
 							break;
 						}
 						
@@ -728,9 +727,9 @@ public class GamePyramidMB : MonoBehaviour {
 					}
 				}
 				else {
-					if (touchNow == 1) {
+					if (touchNow == ManagerMB.IS_TOUCH_DOWN) {
 						gf.cards[i].selectSize_h = gf.orgCard_h;
-						gf.cards[i].setStatusSelected(2);
+						gf.cards[i].setStatusSelected(ManagerMB.SELECT_STATUS.SELF_SIDE);
 						break;
 					}
 					else {
@@ -739,9 +738,9 @@ public class GamePyramidMB : MonoBehaviour {
 							gf.cntUndo += 1;
 						}
 						
-						setCard_move2finish(flag);
+						setCard_move2finish(index);
 						setCard_move2finish(i);
-						setPosTarget_cardsAppear(5);
+						setPosTarget_cardsAppear(ManagerMB.MOVESPEED.NORMAL);
 						
 						pts += 3;
 						
@@ -754,24 +753,24 @@ public class GamePyramidMB : MonoBehaviour {
 
 			statusTouch = 0;
 			break;
-		case 2:		//card moving
-			if(touchNow == 1) {
+		case ManagerMB.STATUS_TOUCH_DECK_TOTOP:		//card moving
+			if(touchNow == ManagerMB.IS_TOUCH_DOWN) {
 				break;
 			}
 			
 			retAction = 1;
 			statusTouch = 0;
 			break;
-		case 3:		//you lost...
-			if(touchNow == 1) {
+		case ManagerMB.STATUS_TOUCH_RECYCL_DECK:		//you lost...
+			if(touchNow == ManagerMB.IS_TOUCH_DOWN) {
 				break;
 			}
 
 			retAction = 2;
 			statusTouch = 0;
 			break;
-		case 4:		//wait release
-			if(touchNow == 1) {
+		case ManagerMB.STATUS_TOUCH_RETURN:		//wait release
+			if(touchNow == ManagerMB.IS_TOUCH_DOWN) {
 				break;
 			}
 			statusTouch = 0;
@@ -781,7 +780,7 @@ public class GamePyramidMB : MonoBehaviour {
 		return retAction;
 	}
 	
-	private int isTotal13(int index0) {
+	private int getPairTotal13(int index0) {
 		int[,] resCards = new int[gf.suuCards, 2];
 		int ret, index1;
 		
@@ -822,10 +821,10 @@ public class GamePyramidMB : MonoBehaviour {
 			}
 		}
 		if(suu == 0) {
-			return 2;
+			return (int)ManagerMB.CHK_STATUS.WIN;
 		}
 		
-		return 0;
+		return (int)ManagerMB.CHK_STATUS.NOT_WIN_YET;
 	}
 
 	private int openCardsAfterMoving_Pyramid() {
@@ -852,7 +851,7 @@ public class GamePyramidMB : MonoBehaviour {
 		int i;
 		
 		//後処理
-		if(gf.cards[index].fieldKind == 1) {		//Appear
+		if(gf.cards[index].fieldKind == (int)ManagerMB.FIELD_KIND.APPEAR) {		//Appear
 			gf.cardsAppear[gf.suuCardsAppear-1].index = -1;
 			gf.suuCardsAppear -= 1;
 			if(gf.suuCardsAppear < 1) {
@@ -868,7 +867,7 @@ public class GamePyramidMB : MonoBehaviour {
 		
 		gf.suuCardsFinish[0] += 1;
 		gf.cardsFinish[0, gf.suuCardsFinish[0]-1].index = index;
-		gf.cards[index].fieldKind = 2;
+		gf.cards[index].fieldKind = (int)ManagerMB.FIELD_KIND.FINISH;
 		gf.cards[index].posTarget = getPosOne_cardsFinish();
 		gf.cards[index].setSortingOrder(900+gf.suuCardsFinish[0]*2);
 		gf.cards[index].countMove = 10;
@@ -883,11 +882,11 @@ public class GamePyramidMB : MonoBehaviour {
 				gf.cards[index].setSide(false);
 				gf.cards[index].fieldX = -1;
 				gf.cards[index].fieldY = i;
-				gf.cards[index].fieldKind = 1;
+				gf.cards[index].fieldKind = (int)ManagerMB.FIELD_KIND.APPEAR;
 				break;
 			}
 		}
-		setPosTarget_cardsAppear(5);
+		setPosTarget_cardsAppear(ManagerMB.MOVESPEED.NORMAL);
 	}
 
 	private void popHistory_Pyramid() {
@@ -922,7 +921,7 @@ public class GamePyramidMB : MonoBehaviour {
 			if(index >= 0) {
 				gf.cards[index].fieldX = -1;
 				gf.cards[index].fieldY = i;
-				gf.cards[index].fieldKind = 1;
+				gf.cards[index].fieldKind = (int)ManagerMB.FIELD_KIND.APPEAR;
 				gf.cards[index].setSide(gf.cardsAppear[i].side);
 			}
 		}
@@ -932,7 +931,7 @@ public class GamePyramidMB : MonoBehaviour {
 	private void setPos_cardsAppear() {
 		int i, index;
 
-		setPosTarget_cardsAppear(0);
+		setPosTarget_cardsAppear(ManagerMB.MOVESPEED.NONE);
 		
 		for(i=0; i<gf.suuCardsAppear; i++) {
 			index = gf.cardsAppear[i].index;
@@ -977,7 +976,7 @@ public class GamePyramidMB : MonoBehaviour {
 				if(index >= 0) {
 					gf.cards[index].fieldX = x;
 					gf.cards[index].fieldY = y;
-					gf.cards[index].fieldKind = 0;
+					gf.cards[index].fieldKind = (int)ManagerMB.FIELD_KIND.PLAY_FIELD;
 					gf.cards[index].setSide(gf.playField[x, y].side);
 				}
 			}
@@ -988,7 +987,7 @@ public class GamePyramidMB : MonoBehaviour {
 	private void setPos_playField() {
 		int x, y, index;
 		
-		setPosTarget_playField(0);
+		setPosTarget_playField(ManagerMB.MOVESPEED.NONE);
 		
 		for(x=0; x<gf.playField_w; x++) {
 			for(y=0; y<gf.playField_h; y++) {
@@ -1197,8 +1196,8 @@ public class GamePyramidMB : MonoBehaviour {
 			gf.cardsDeck[i].index = index0;
 			gf.cardsDeck[i].side = true;
 			gf.cards[index0].setSide(true);
-			gf.cards[index0].fieldKind = 3;
-			gf.cards[index0].setStatusSelected(0);
+			gf.cards[index0].fieldKind = (int)ManagerMB.FIELD_KIND.DECK;
+			gf.cards[index0].setStatusSelected(ManagerMB.SELECT_STATUS.NORMAL);
 		}
 
 		//Set Field Cards. But "tmpField->tmpDeck".
@@ -1215,8 +1214,8 @@ public class GamePyramidMB : MonoBehaviour {
 			gf.cardsDeck[pi + 24].index = index;
 			gf.cardsDeck[pi + 24].side = true;
 			gf.cards[index].setSide(true);
-			gf.cards[index].fieldKind = 3;
-			gf.cards[index].setStatusSelected(0);
+			gf.cards[index].fieldKind = (int)ManagerMB.FIELD_KIND.DECK;
+			gf.cards[index].setStatusSelected(ManagerMB.SELECT_STATUS.NORMAL);
 		}
 		
 		gf.suuCardsDeck = gf.suuCards;
