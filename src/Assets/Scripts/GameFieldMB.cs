@@ -122,7 +122,7 @@ public class GameFieldMB : MonoBehaviour {
 		for(int n=0;n<suuCards;n++){
 
 			// ナンバー（昇順：０～１２）
-			int index=n%13;
+			int number=n%13;
 
 			// マーク
 			int suitIndex=mark[(n%52/13)%(suit_suu)];
@@ -132,11 +132,11 @@ public class GameFieldMB : MonoBehaviour {
 			GameObject go = Instantiate(prefab,Vector3.zero,transform.rotation) as GameObject;
 		
 			cards[n]=go.GetComponent<CardMB>();
-			cards[n].initCard(n,suitIndex,index);
+			cards[n].initCard(n,suitIndex,number);
 
 			cards[n].setSide(false);
 			cards[n].setScale(scale);
-			cards[n].setStatusSelected(0);
+			cards[n].setStatusSelected(ManagerMB.SELECT_STATUS.NORMAL);
 		}
 	}
 
@@ -165,8 +165,8 @@ public class GameFieldMB : MonoBehaviour {
 			cardsDeck[n].index=n;
 			cardsDeck[n].side=true;
 			cards[n].setSide(true);
-			cards[n].fieldKind=3;// ３：山札の上
-			cards[n].setStatusSelected(0);
+			cards[n].fieldKind=(int)ManagerMB.FIELD_KIND.DECK;// ３：山札の上
+			cards[n].setStatusSelected(ManagerMB.SELECT_STATUS.NORMAL);
 		}
 		suuCardsDeck=suuCards;
 		

@@ -146,7 +146,7 @@ public class GamePokerMB : MonoBehaviour
 		gf.colorMenuButton = new Color(180f/256f,80f/256f,80f/256f,1f);
 		objFooter = gman.setMenuFooterPoker(transform,gf.colorMenuBase,gf.colorMenuButton);
 		objFooter.transform.SetParent(objCanvas.transform);
-		gw.retValueButton = 0;
+		gw.retValueButton = ManagerMB.VAL_BTN_NONE;
 		//
 		gman.setMaskMargin((int)WorkMB.AREA_MARGIN.DEF);
 		//-------------------------------------------
@@ -221,7 +221,7 @@ public class GamePokerMB : MonoBehaviour
 			gf.setValueRecordsWhenLose(gw);
 			gman.saveGameStatus();			
 			gman.saveDataToNCMB();			
-			gw.retValueButton = 0;
+			gw.retValueButton = ManagerMB.VAL_BTN_NONE;
 			//
 			Application.LoadLevel("GameMode");
 		}
@@ -238,38 +238,38 @@ public class GamePokerMB : MonoBehaviour
 		//--------------------------------------
 		if(objFooter.GetComponent<PanelMenuFooterMB>().isActiveMenu() == true){
 			switch(gw.retValueButton){
-				case 4:		//ゲームに戻る
+				case ManagerMB.VAL_BTN_YMOVER_UNDO:		//ゲームに戻る
 					if( (gameStep0 == 1)&&(gameStep1 == 2)&&(gameStep2 >= 0)&&(gameStep2 <= 1) ){
 						gameStep0 = 1;
 						gameStep1 = 2;
 						gameStep2 = 4;
 					}
-					gw.retValueButton = 0;
+					gw.retValueButton = ManagerMB.VAL_BTN_NONE;
 				break;
-				case 5:		//ゲームやり直し
+				case ManagerMB.VAL_BTN_GAME_RETRY:		//ゲームやり直し
 					gw.randomSeed = -1;
 					gf.resetItemEffectAll();
 					gf.setValueRecordsWhenLose(gw);
 					gman.saveGameStatus();			
 					gman.saveDataToNCMB();			
-					gw.retValueButton = 0;
+					gw.retValueButton = ManagerMB.VAL_BTN_NONE;
 					gameStep0 = 0;
 					gameStep1 = 0;
 				break;
-				case 6:		//ゲームを中止
+				case ManagerMB.VAL_BTN_GAME_AGAIN:		//ゲームを中止
 					gf.setValueRecordsWhenLose(gw);
 					gman.saveGameStatus();			
 					gman.saveDataToNCMB();			
-					gw.retValueButton = 0;
+					gw.retValueButton = ManagerMB.VAL_BTN_NONE;
 					gameStep0 = 0;
 					gameStep1 = 0;
 				break;
-				case 7:		//モードセレクトに戻る
+				case ManagerMB.VAL_BTN_GAME_MODE:		//モードセレクトに戻る
 					gf.resetItemEffectAll();
 					gf.setValueRecordsWhenLose(gw);
 					gman.saveGameStatus();			
 					gman.saveDataToNCMB();			
-					gw.retValueButton = 0;
+					gw.retValueButton = ManagerMB.VAL_BTN_NONE;
 					Application.LoadLevel("GameMode");
 				break;
 				
@@ -277,7 +277,7 @@ public class GamePokerMB : MonoBehaviour
 				//----------------------------------
 				/// アイテムのUNDO処理
 				//----------------------------------
-				case 8:
+				case ManagerMB.VAL_BTN_ITEM_UNDOSET:
 					if(gw.item["undo"] > 0 && gf.flagUndo != 1){
 						gw.item["undo"]--;
 						gf.flagUndo = 1;
@@ -289,7 +289,7 @@ public class GamePokerMB : MonoBehaviour
 						objFooter.transform.SetParent(objCanvas.transform);
 					}
 				break;
-				case 9:
+				case ManagerMB.VAL_BTN_ITEM_SKELETONSET:
 					if(gw.item["skeleton"] > 0 && gf.flagSkeleton != 1){
 						gw.item["skeleton"]--;
 						gf.flagSkeleton = 1;
@@ -318,7 +318,7 @@ public class GamePokerMB : MonoBehaviour
 						//　初期情報
 						//-------------------------------------
 						gw.isButtonGameNow = false;
-						gw.retValueButton = 0;
+						gw.retValueButton = ManagerMB.VAL_BTN_NONE;
 						objFooter.GetComponent<PanelMenuFooterMB>().setActiveMenu(true);
 						gf.score = 0;
 						gf.damage = 0;
@@ -370,7 +370,7 @@ public class GamePokerMB : MonoBehaviour
 						//	ゴミを消して初期化
 						//------------------------
 						gf.clearHistory();
-						System.GC.Collect();
+						GC.Collect();
 						//-------------------------------
 						//　山札等作成（ランダム要素）
 						//-------------------------------
@@ -397,9 +397,8 @@ public class GamePokerMB : MonoBehaviour
 						//-------------------------------
 						//	盤面をデモで展開
 						//-------------------------------
-						bool e = false;
-						e = transDemo_MakingField_Poker();
-						if(e == false){
+						bool isDone = transDemo_MakingField_Poker();
+						if(isDone == false){
 							break;
 						}
 						//--------------------
@@ -429,7 +428,7 @@ public class GamePokerMB : MonoBehaviour
 										break;
 									case 3:	//カードデモ
 										resetHoldPlayField_Poker();
-										setPosTarget_playField(10);
+										setPosTarget_playField(ManagerMB.MOVESPEED.SLOW);
 										gameStep2 = 3;
 										demoStep0 = 0;
 									break;
@@ -647,7 +646,7 @@ public class GamePokerMB : MonoBehaviour
 						//----------------------
 						objFooter.GetComponent<PanelMenuFooterMB>().setActiveMenu(false);
 						//
-						gw.retValueButton = 0;
+						gw.retValueButton = ManagerMB.VAL_BTN_NONE;
 						count = 105;
 						gameStep1++;
 					break;
@@ -667,8 +666,8 @@ public class GamePokerMB : MonoBehaviour
 						gameStep1++;
 					break;
 					case 2:
-						if(gw.retValueButton == 7){
-							gw.retValueButton = 0;	//押した後の処理
+						if(gw.retValueButton == ManagerMB.VAL_BTN_GAME_MODE){
+							gw.retValueButton = ManagerMB.VAL_BTN_NONE;	//押した後の処理
 							objPanel.transform.SetParent(null);
 							Destroy(objPanel);
 							Application.LoadLevel("GameMode");
@@ -746,17 +745,16 @@ public class GamePokerMB : MonoBehaviour
 		gf.areaTouch = new GameFieldMB.AreaTouch[gf.suuAreaTouch];
 		//
 		for(int p0=0;p0<5;p0++){
-			Vector3 work;
-			work = getPosOne_playField(p0,0);
-			gf.areaTouch[0 + 0 + p0] = new GameFieldMB.AreaTouch((int)work.x,(int)work.y,(int)(gf.dispCard_w/2),(int)(gf.dispCard_h/2),0 + 0 + p0);
+			Vector3 work = getPosOne_playField(p0,0);
+			gf.areaTouch[p0] = new GameFieldMB.AreaTouch((int)work.x,(int)work.y,(int)(gf.dispCard_w/2),(int)(gf.dispCard_h/2),p0);
 		}
 		Vector3 work0;
 		//
 		work0 = getPosOne_cardsDeck();
-		gf.areaTouch[5] = new GameFieldMB.AreaTouch((int)work0.x,(int)work0.y,(int)(gf.dispCard_w/2),(int)(gf.dispCard_h/2),0+5);
+		gf.areaTouch[5] = new GameFieldMB.AreaTouch((int)work0.x,(int)work0.y,(int)(gf.dispCard_w/2),(int)(gf.dispCard_h/2),5);
 		//
 		work0 = new Vector3(0,100 + gf.dispCard_h * 0.5f,1);
-		gf.areaTouch[6] = new GameFieldMB.AreaTouch((int)work0.x,(int)work0.y,(int)(gf.dispCard_w/2),(int)(gf.dispCard_h/2),0+6);
+		gf.areaTouch[6] = new GameFieldMB.AreaTouch((int)work0.x,(int)work0.y,(int)(gf.dispCard_w/2),(int)(gf.dispCard_h/2),6);
 	}
 	
 	//*** デモ展開開始 ***
@@ -772,7 +770,7 @@ public class GamePokerMB : MonoBehaviour
 						gf.cards[index].transform.position = getPosOne_cardsDeck();
 						gf.cards[index].setSortingOrder(300 + p0*2);
 						gf.cards[index].selected = 0;
-						gf.cards[index].fieldKind = 3;	//山札に設定
+						gf.cards[index].fieldKind = (int)ManagerMB.FIELD_KIND.DECK;	//山札に設定
 					}
 				}
 				demoStep0 = 1;
@@ -798,7 +796,7 @@ public class GamePokerMB : MonoBehaviour
 					gf.cards[pnext].setSide(true);
 					gf.cards[pnext].fieldX = p;
 					gf.cards[pnext].fieldY = w;
-					gf.cards[pnext].fieldKind = 0;	//フィールド
+					gf.cards[pnext].fieldKind = (int)ManagerMB.FIELD_KIND.PLAY_FIELD;	//フィールド
 					gf.cards[pnext].selected = 0;
 					gf.cards[pnext].posTarget = getPosOne_playField(p,w);
 					gf.cards[pnext].setSortingOrder(600 + w*2);
@@ -849,10 +847,10 @@ public class GamePokerMB : MonoBehaviour
 				if(isTouch == 0){
 					break;
 				}
-				statusTouch = 4;
+				statusTouch = ManagerMB.STATUS_TOUCH_DOWN;
 				//カード移動のエリアをチェック
 				for(int pp=0;pp<gf.suuAreaTouch;pp++){
-					int w = gf.areaTouch[pp].isHit((int)(gman.touchNowX),(int)(gman.touchNowY),1,1);
+					int w = gf.areaTouch[pp].isHit(gman.touchNowX,gman.touchNowY,1,1);
 					if(w >= 0){
 						switch(w){
 							case 0:	//フィールド
@@ -862,25 +860,25 @@ public class GamePokerMB : MonoBehaviour
 							case 4:	//フィールド
 								int pos0 = gf.playField[w,0].index;
 								int pos1 = gf.playField[w,1].index;
-								bool pnorm0 = gf.playField[w,0].side;
-								bool pnorm1 = gf.playField[w,1].side;
+								bool side0 = gf.playField[w,0].side;
+								bool side1 = gf.playField[w,1].side;
 								
 								gf.playField[w,1].index = pos0;
-								gf.playField[w,1].side = pnorm0;
+								gf.playField[w,1].side = side0;
 								if(pos0 >= 0){
 									gf.cards[pos0].fieldX = w;
 									gf.cards[pos0].fieldY = 1;
-									gf.cards[pos0].fieldKind = 0;	//フィールド
+									gf.cards[pos0].fieldKind = (int)ManagerMB.FIELD_KIND.PLAY_FIELD;	//フィールド
 								}
 								//
 								gf.playField[w,0].index = pos1;
-								gf.playField[w,0].side = pnorm1;
+								gf.playField[w,0].side = side1;
 								if(pos1 >= 0){
 									gf.cards[pos1].fieldX = w;
 									gf.cards[pos1].fieldY = 0;
-									gf.cards[pos1].fieldKind = 0;	//フィールド
+									gf.cards[pos1].fieldKind = (int)ManagerMB.FIELD_KIND.PLAY_FIELD;	//フィールド
 								}
-								setPosTarget_playField(10);
+								setPosTarget_playField(ManagerMB.MOVESPEED.SLOW);
 								sdm.playSE(SoundMB.SE_KIND.CARD_MOVE);
 								//次の処理
 								statusTouch = 1;
@@ -937,7 +935,7 @@ public class GamePokerMB : MonoBehaviour
 			///	カード移動処理
 			//----------------------
 			case 1:
-				if(isTouch == 1){
+				if(isTouch == ManagerMB.IS_TOUCH_DOWN){
 					break;
 				}
 				retTouch = 1;
@@ -948,7 +946,7 @@ public class GamePokerMB : MonoBehaviour
 			///	カードレトライ処理
 			//-----------------------
 			case 2:
-				if(isTouch == 1){
+				if(isTouch == ManagerMB.IS_TOUCH_DOWN){
 					break;
 				}
 				retTouch = 2;
@@ -959,15 +957,15 @@ public class GamePokerMB : MonoBehaviour
 			///	カードオートデモ展開
 			//------------------------
 			case 3:
-				if(isTouch == 1){
+				if(isTouch == ManagerMB.IS_TOUCH_DOWN){
 					break;
 				}
 				retTouch = 3;
 				statusTouch = 0;
 			break;
 			//
-			case 4:
-				if(isTouch == 1){
+			case ManagerMB.STATUS_TOUCH_RETURN:
+				if(isTouch == ManagerMB.IS_TOUCH_DOWN){
 					break;
 				}
 				statusTouch = 0;
@@ -994,10 +992,10 @@ public class GamePokerMB : MonoBehaviour
 						gf.playField[x0,0].side = s;
 						gf.cards[p].fieldX = x0;
 						gf.cards[p].fieldY = 0;
-						gf.cards[p].fieldKind = 0;	//フィールド
+						gf.cards[p].fieldKind = (int)ManagerMB.FIELD_KIND.PLAY_FIELD;	//フィールド
 					}
 				}
-				setPosTarget_playField(10);
+				setPosTarget_playField(ManagerMB.MOVESPEED.SLOW);
 				//
 				demoCount = 0;
 				demoTimer = 0;
@@ -1160,7 +1158,7 @@ public class GamePokerMB : MonoBehaviour
 		//
 		gf.suuCardsFinish[0]++;
 		gf.cardsFinish[0,gf.suuCardsFinish[0]-1].index = index;	//追加されたデータの場所割り当てなので-1する
-		gf.cards[index].fieldKind = 2;	//	空き山札エリアに設定する
+		gf.cards[index].fieldKind = (int)ManagerMB.FIELD_KIND.FINISH;	//	空き山札エリアに設定する
 		gf.cards[index].posTarget = getPosOne_cardsFinish();
 		gf.cards[index].setSortingOrder(900 + gf.suuCardsFinish[0]*2);
 		gf.cards[index].countMove = 10;
@@ -1174,7 +1172,7 @@ public class GamePokerMB : MonoBehaviour
 		//
 		gf.cards[index].fieldX = x0;
 		gf.cards[index].fieldY = y0;
-		gf.cards[index].fieldKind = 0;
+		gf.cards[index].fieldKind = (int)ManagerMB.FIELD_KIND.PLAY_FIELD;
 		gf.cards[index].setSide(true);
 		gf.cards[index].posTarget = getPosOne_playField(x0,y0);
 		gf.cards[index].setSortingOrder(300 + y0*2);
@@ -1189,7 +1187,7 @@ public class GamePokerMB : MonoBehaviour
 		//
 		gf.suuCardsFinish[0]++;
 		gf.cardsFinish[0,gf.suuCardsFinish[0]-1].index = index;	//追加されたデータの場所割り当てなので-1する
-		gf.cards[index].fieldKind = 2;	//	完成エリアに設定する
+		gf.cards[index].fieldKind = (int)ManagerMB.FIELD_KIND.FINISH;	//	完成エリアに設定する
 		gf.cards[index].posTarget = getPosOne_cardsAttack();
 		gf.cards[index].setSortingOrder(900 + gf.suuCardsFinish[0]*2);
 		gf.cards[index].countMove = 10;
@@ -1258,7 +1256,7 @@ public class GamePokerMB : MonoBehaviour
 				if(p >= 0){
 					gf.cards[p].fieldX = p0;
 					gf.cards[p].fieldY = p1;
-					gf.cards[p].fieldKind = 0;
+					gf.cards[p].fieldKind = (int)ManagerMB.FIELD_KIND.PLAY_FIELD;
 					gf.cards[p].setSide(gf.playField[p0,p1].side);
 				}
 			}
@@ -1272,7 +1270,7 @@ public class GamePokerMB : MonoBehaviour
 	//***	カードの位置設定  ***
 	void setPos_playField(){
 		//	配置計算
-		setPosTarget_playField(0);
+		setPosTarget_playField(ManagerMB.MOVESPEED.NONE);
 		//	位置字引用
 		for(int p0=0;p0<gf.playField_w;p0++){
 			for(int p1=0;p1<gf.playField_h;p1++){
@@ -1363,7 +1361,6 @@ public class GamePokerMB : MonoBehaviour
 	}
 	void setVisibleHoldMark(int p0,bool flag){
 		if(p0 < 0 || p0 > 4){
-			p0 = 0;
 			for(p0=0;p0<5;p0++){
 				objHold[p0].GetComponent<Renderer>().enabled = flag;
 			}
