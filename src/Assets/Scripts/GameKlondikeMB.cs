@@ -54,7 +54,7 @@ public class GameKlondikeMB : MonoBehaviour
 	void Start ()
 	{
 		// ゲーム管理スクリプト取得
-		gman = (ManagerMB)GameObject.Find( "Manager" ).GetComponent<ManagerMB>();
+		gman = GameObject.Find( "Manager" ).GetComponent<ManagerMB>();
 		gw = GameObject.Find( "Work" ).GetComponent<WorkMB>();
 		gf = GameObject.Find( "GameField" ).GetComponent<GameFieldMB>();
 		sdm = GameObject.Find( "Sound" ).GetComponent<SoundMB>();
@@ -183,7 +183,7 @@ public class GameKlondikeMB : MonoBehaviour
 			
 			// メニュー選択ケア
 			switch( gw.retValueButton ){
-			case (int)ManagerMB.VAL_BTN_YMOVER_UNDO:			// 一手戻る
+			case ManagerMB.VAL_BTN_YMOVER_UNDO:			// 一手戻る
 				if( gf.flagUndo != 0 || gf.cntUndo > 0 ){
 					if( gameStep0 >= 2 && gameStep0 <= 3 ){		// 勝利条件成立中は無効、
 						if( gf.cntUndo > 0 ){
@@ -195,7 +195,7 @@ public class GameKlondikeMB : MonoBehaviour
 				}
 				gw.retValueButton = ManagerMB.VAL_BTN_NONE;
 				break;
-			case (int)ManagerMB.VAL_BTN_GAME_RETRY:
+			case ManagerMB.VAL_BTN_GAME_RETRY:
 				gw.randomSeed = -1;
 				gf.resetItemEffectAll();
 				gf.setValueRecordsWhenLose( gw );
@@ -205,7 +205,7 @@ public class GameKlondikeMB : MonoBehaviour
 				gameStep0 = 0;
 				gameStep1 = 0;
 				break;
-			case (int)ManagerMB.VAL_BTN_GAME_AGAIN:
+			case ManagerMB.VAL_BTN_GAME_AGAIN:
 				gf.setValueRecordsWhenLose( gw );
 				gman.saveGameStatus();
 				gman.saveDataToNCMB();
@@ -213,7 +213,7 @@ public class GameKlondikeMB : MonoBehaviour
 				gameStep0 = 0;
 				gameStep1 = 0;
 				break;
-			case (int)ManagerMB.VAL_BTN_GAME_MODE:
+			case ManagerMB.VAL_BTN_GAME_MODE:
 				gf.resetItemEffectAll();
 				gf.setValueRecordsWhenLose( gw );
 				gman.saveGameStatus();
@@ -221,7 +221,7 @@ public class GameKlondikeMB : MonoBehaviour
 				gw.retValueButton = ManagerMB.VAL_BTN_NONE;
 				Application.LoadLevel( "GameMode" );
 				break;
-			case (int)ManagerMB.VAL_BTN_ITEM_UNDOSET:
+			case ManagerMB.VAL_BTN_ITEM_UNDOSET:
 				if( gw.item["undo"] <= 0 || gf.flagUndo == 1 ){
 					break;
 				}
@@ -238,7 +238,7 @@ public class GameKlondikeMB : MonoBehaviour
 				}
 				initDisplayScore();
 				break;
-			case (int)ManagerMB.VAL_BTN_ITEM_SKELETONSET:
+			case ManagerMB.VAL_BTN_ITEM_SKELETONSET:
 				if( gw.item["skeleton"] <= 0 || gf.flagSkeleton == 1 ){
 					break;
 				}
@@ -256,7 +256,7 @@ public class GameKlondikeMB : MonoBehaviour
 				}
 				initDisplayScore();
 				break;
-			case (int)ManagerMB.VAL_BTN_ITEM_WINDEALSET:
+			case ManagerMB.VAL_BTN_ITEM_WINDEALSET:
 				if( gw.item["windeal"] <= 0){
 					break;
 				}
@@ -314,8 +314,7 @@ public class GameKlondikeMB : MonoBehaviour
 			gameStep1 = 0;
 			break;
 		case 1:													// 配置ならし中
-			bool ret = false;
-			ret = transDemo_MakingField_Klondike();				// はじめのならし配置
+			bool ret = transDemo_MakingField_Klondike();				// はじめのならし配置
 			if( !ret ){
 				break;
 			}
@@ -329,8 +328,7 @@ public class GameKlondikeMB : MonoBehaviour
 			switch( gameStep1 ){
 			case 0:												// カードに触れるの待ち
 				gw.isButtonGameNow = false;
-				int retTouch = 0;
-				retTouch = transTouchCard_Klondike();			// カードへのタッチ
+				int retTouch = transTouchCard_Klondike();			// カードへのタッチ
 				switch( retTouch ){
 				case 1:
 					gameStep1 = 1;
@@ -350,8 +348,7 @@ public class GameKlondikeMB : MonoBehaviour
 				}
 				// 終了ステータスの調査と勝利条件成立時の処置
 				if( gf.suuCardsDeck <= 0 && gf.suuCardsAppear <= 0 ){
-					int suuFinish = 0;
-					suuFinish = checkCompleteLine_Klondike();
+					int suuFinish = checkCompleteLine_Klondike();
 					if( suuFinish > 0 ){
 						pts += suuFinish;
 						gf.addScore( pts );
@@ -368,10 +365,9 @@ public class GameKlondikeMB : MonoBehaviour
 					break;
 				}
 				// 終了ステータスの調査と勝利条件成立時の処置
-				int retStatus = 0;
-				retStatus = checkStatusGame_Klondike();
+				int retStatus = checkStatusGame_Klondike();
 				switch( retStatus ){
-				case 0:
+				case (int)ManagerMB.CHK_STATUS.NOT_WIN_YET:
 					pts += openCardsAfterMoving_Klondike();
 					gameStep1 = 0;
 					break;
@@ -443,8 +439,8 @@ public class GameKlondikeMB : MonoBehaviour
 				gf.info["winStreak"] ++;
 
 				// ゲーム終了PNLを表示
-				GameObject ObjPnlBase = (GameObject )Resources.Load( "Game/PanelGameClear" );
-				objPanel = Instantiate( ObjPnlBase, Vector3.zero, transform.rotation ) as GameObject;
+				GameObject objPnlBase = (GameObject )Resources.Load( "Game/PanelGameClear" );
+				objPanel = Instantiate( objPnlBase, Vector3.zero, transform.rotation ) as GameObject;
 				objPanel.transform.SetParent( objCanvas.transform );
 				objFooter.GetComponent<PanelMenuFooterMB>().setActiveMenu( false );	// メニューパネルを非表示
 				gw.retValueButton = ManagerMB.VAL_BTN_NONE;
@@ -597,8 +593,7 @@ public class GameKlondikeMB : MonoBehaviour
 		// 操作エリア場
 		gf.suuAreaTouch = 3 + gf.cardsFinish_w;
 		gf.areaTouch = new GameFieldMB.AreaTouch[gf.suuAreaTouch];
-		Vector3 pos;
-		pos = getPosOne_cardsDeck();					// 山札画像の位置
+		Vector3 pos = getPosOne_cardsDeck();					// 山札画像の位置
 		Vector3 pos2 = getPosOne_cardsAppear( 0 );
 		gf.areaTouch[0]
 			= new GameFieldMB.AreaTouch( (int)pos2.x, (int)pos2.y,				// 出札場エリア
@@ -613,7 +608,7 @@ public class GameKlondikeMB : MonoBehaviour
 					(int)gf.dispCard_w/2, (int)gf.dispCard_h/2, (int)ManagerMB.AREA_TOUCH.FINISH+x );
 		}	
 		gf.areaTouch[gf.suuAreaTouch-1]
-			= new GameFieldMB.AreaTouch( 0, 480, 320, 480, 0 );				// プレイ場エリア
+			= new GameFieldMB.AreaTouch( 0, 480, 320, 480, (int)ManagerMB.AREA_TOUCH.PLAY_FIELD );				// プレイ場エリア
 		
 	}
 	
@@ -673,7 +668,7 @@ public class GameKlondikeMB : MonoBehaviour
 				}
 				gf.cards[index].transform.position = getPosOne_cardsDeck();
 				gf.cards[index].setSortingOrder( 300 + i*2 );
-				gf.cards[index].selected = 0;
+				gf.cards[index].selected = ManagerMB.SELECT_STATUS.NORMAL;
 				gf.cards[index].fieldKind = (int)ManagerMB.FIELD_KIND.DECK;
 			}
 			// 画面にカードを配置
@@ -691,7 +686,7 @@ public class GameKlondikeMB : MonoBehaviour
 				gf.cards[index].fieldKind = (int)ManagerMB.FIELD_KIND.PLAY_FIELD;
 			}
 			
-			setPosTarget_playField( 0 );
+			setPosTarget_playField( ManagerMB.MOVESPEED.NONE );
 			demoStep0 ++;
 			demoCount = 0;
 			demoTimer = 0;
@@ -774,7 +769,7 @@ public class GameKlondikeMB : MonoBehaviour
 				case (int)ManagerMB.AREA_TOUCH.PLAY_FIELD:
 					index = gf.getHitCardsFromPlayField2(
 						-1,																// -1=最後のカード入力
-						new Vector3( (float)gman.touchNowX, (float)gman.touchNowY, 1.0f ),
+						new Vector3( gman.touchNowX, gman.touchNowY, 1.0f ),
 						(int)(gf.dispCard_w + gf.dispCardGapX)/2, (int)(gf.dispCard_h)/2 );
 					if( index < 0 ){
 						break;
@@ -1493,9 +1488,9 @@ public class GameKlondikeMB : MonoBehaviour
 				gf.cards[index].setSortingOrder( 600 + j*2 );
 				gf.cards[index].countMove = movetime;
 				if( gf.cards[index].side ){
-					post.y -= (float)hClose;
+					post.y -= hClose;
 				}else{
-					post.y -= (float)hOpen;
+					post.y -= hOpen;
 				}
 			}
 		}
@@ -1594,8 +1589,7 @@ public class GameKlondikeMB : MonoBehaviour
 	{
 		float dispOpen = 0.0f;
 		float dispClose = 0.0f;
-		Vector3 ret;
-		ret = getPosOne_playFieldTop( x0 );
+		Vector3 ret = getPosOne_playFieldTop( x0 );
 		// 表示するカード間隔を求める
 		if( getOffsH_playField( x0, out dispOpen, out dispClose ) <= 0 ){
 			return ret;
@@ -1649,11 +1643,11 @@ public class GameKlondikeMB : MonoBehaviour
 	
 	//========================================================================
 	// Finish画像エリアの場所を求める
-	Vector3 getPosOne_cardsFinish( int index )
+	Vector3 getPosOne_cardsFinish( int x0 )
 	{
 		float w = gf.dispCard_w + gf.dispCardGapX;
-		float x = gf.dispTopX + gf.dispCard_w * 0.5f + (index % 4) * w;
-		float y = 100.0f + gf.dispCard_h * 0.5f + (index / 4) * (gf.dispCard_h + 4.0f); 
+		float x = gf.dispTopX + gf.dispCard_w * 0.5f + (x0 % 4) * w;
+		float y = 100.0f + gf.dispCard_h * 0.5f + (x0 / 4) * (gf.dispCard_h + 4.0f); 
 		return new Vector3( x, y, 1.0f );
 	}
 
@@ -1699,28 +1693,28 @@ public class GameKlondikeMB : MonoBehaviour
 		GameObject plBase = (GameObject )Resources.Load( "TextSimple" );
 		objText[0] = Instantiate( plBase, new Vector3( 120.0f, 910, 0.0f), transform.rotation ) as GameObject;
 		objText[0].transform.SetParent( objCanvas.transform );
-		Text textPts = (Text)objText[0].GetComponent<Text>();
+		Text textPts = objText[0].GetComponent<Text>();
 		textPts.alignment = TextAnchor.LowerLeft;
 		textPts.text = "SCORE " + gf.score;
 		
 		// 実行時間を表示
 		objText[1] = Instantiate( plBase, new Vector3( -290.0f, 910, 0.0f), transform.rotation ) as GameObject;
 		objText[1].transform.SetParent( objCanvas.transform );
-		textPts = (Text)objText[1].GetComponent<Text>();
+		textPts = objText[1].GetComponent<Text>();
 		textPts.alignment = TextAnchor.LowerLeft;
 		textPts.text = "TIME 0:00:00";
 		
 		// 山札が回収できる回数を表示
 		objText[2] = Instantiate( plBase, new Vector3( 90.0f, 50, 0.0f), transform.rotation ) as GameObject;
 		objText[2].transform.SetParent( objCanvas.transform );
-		textPts = (Text)objText[2].GetComponent<Text>();
+		textPts = objText[2].GetComponent<Text>();
 		textPts.alignment = TextAnchor.LowerRight;
 		textPts.text = string.Empty;
 		
 		// 残りの回数を表示
 		objText[3] = Instantiate( plBase, new Vector3( 70.0f, 0, 0.0f), transform.rotation ) as GameObject;
 		objText[3].transform.SetParent( objCanvas.transform );
-		textPts = (Text)objText[3].GetComponent<Text>();
+		textPts = objText[3].GetComponent<Text>();
 		textPts.fontSize = 20;
 		textPts.alignment = TextAnchor.LowerLeft;
 		textPts.text = string.Empty;
