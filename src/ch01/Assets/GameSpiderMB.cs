@@ -68,7 +68,7 @@ public class GameSpiderMB : MonoBehaviour
         // gameModeの初期化
         if (gw.iGameMode < 0)
         {
-            gw.iGameMode = 5;
+            gw.iGameMode = (int)WorkMB.GAME_MODE.SPIDER4;
         }
         gw.gameMode = (WorkMB.GAME_MODE)gw.iGameMode;
 
@@ -94,17 +94,17 @@ public class GameSpiderMB : MonoBehaviour
         objFooter = gman.setMenuFooterCommon(transform, gf.colorMenuBase, gf.colorMenuButton);
         objFooter.transform.SetParent(objCanvas.transform);
         
-        gw.retValueButton = 0;
+        gw.retValueButton = ManagerMB.VAL_BTN_NONE;
         
         // マスクの設定
         gman.setMaskMargin((int)WorkMB.AREA_MARGIN.DEF);
         
         // カード１枚読込み
         switch(gw.iGameMode) {
-          case 3:
+          case (int)WorkMB.GAME_MODE.SPIDER1:
             gf.initCards1st( 104, 1, 0.5f );
             break;
-          case 4:
+          case (int)WorkMB.GAME_MODE.SPIDER2:
             gf.initCards1st( 104, 2, 0.5f );
             break;
           default:
@@ -176,7 +176,7 @@ public class GameSpiderMB : MonoBehaviour
             gman.saveGameStatus();
             gman.saveDataToNCMB();
 
-            gw.retValueButton = 0;
+            gw.retValueButton = ManagerMB.VAL_BTN_NONE;
             Application.LoadLevel("GameMode");
         }
 
@@ -198,7 +198,7 @@ public class GameSpiderMB : MonoBehaviour
         {
             switch (gw.retValueButton)
             {
-                case 4: // 元に戻すボタンが押された
+                case ManagerMB.VAL_BTN_YMOVER_UNDO: // 元に戻すボタンが押された
                     if (gf.flagUndo != 0 || gf.cntUndo > 0)
                     {
                         if (gameStep0 >= 2 && gameStep0 <= 3)
@@ -211,42 +211,42 @@ public class GameSpiderMB : MonoBehaviour
                             gameStep1 = 3;
                         }
                     }
-                    gw.retValueButton = 0;
+                    gw.retValueButton = ManagerMB.VAL_BTN_NONE;
                     break;
 
-                case 5: // 最初からやりなおすが押された
+                case ManagerMB.VAL_BTN_GAME_RETRY: // 最初からやりなおすが押された
                     gw.randomSeed = -1;
                     gf.resetItemEffectAll();
                     gf.setValueRecordsWhenLose(gw); //失敗の処理を反映させておく
                     gman.saveGameStatus();
                     gman.saveDataToNCMB();
 
-                    gw.retValueButton = 0;
+                    gw.retValueButton = ManagerMB.VAL_BTN_NONE;
                     gameStep0 = 0;
                     gameStep1 = 0;
                     break;
 
-                case 6: // 隠しボタン
+                case ManagerMB.VAL_BTN_GAME_AGAIN: // 隠しボタン
                     gameStep0 = 0;
                     gameStep1 = 0;
                     gf.setValueRecordsWhenLose(gw); 
                     gman.saveGameStatus();
                     gman.saveDataToNCMB();
 
-                    gw.retValueButton = 0;
+                    gw.retValueButton = ManagerMB.VAL_BTN_NONE;
                     break;
 
-                case 7: // やめるボタンが押された
+                case ManagerMB.VAL_BTN_GAME_MODE: // やめるボタンが押された
                     gf.resetItemEffectAll();
                     gf.setValueRecordsWhenLose(gw); //失敗の処理を反映させておく
                     gman.saveGameStatus();
                     gman.saveDataToNCMB();
 
-                    gw.retValueButton = 0;
+                    gw.retValueButton = ManagerMB.VAL_BTN_NONE;
                     Application.LoadLevel("GameMode");
                     break;
 
-                case 8: // 元に戻すボタンが押された
+                case ManagerMB.VAL_BTN_ITEM_UNDOSET: // 元に戻すボタンが押された
                     if (gw.item["undo"] <= 0 || gf.flagUndo == 1)
                     {
                         break;
@@ -264,7 +264,7 @@ public class GameSpiderMB : MonoBehaviour
                     initDisplayScore();
                     break;
 
-                case 9: // やり直しボタンが押された
+                case ManagerMB.VAL_BTN_ITEM_SKELETONSET: // やり直しボタンが押された
                     if (gw.item["skeleton"] <= 0 || gf.flagSkeleton == 1)
                     {
                         break;
@@ -283,7 +283,7 @@ public class GameSpiderMB : MonoBehaviour
                     initDisplayScore();
                     break;
 
-                case 10: // 配りなおしボタンが押された
+                case ManagerMB.VAL_BTN_ITEM_WINDEALSET: // 配りなおしボタンが押された
                     if (gw.item["windeal"] <= 0)
                     {
                         break;
@@ -302,7 +302,7 @@ public class GameSpiderMB : MonoBehaviour
                     gman.saveGameStatus();
                     gman.saveDataToNCMB();
 
-                    gw.retValueButton = 0;
+                    gw.retValueButton = ManagerMB.VAL_BTN_NONE;
                     gameStep0 = 0;
                     gameStep1 = 0;
                     break;
@@ -321,11 +321,11 @@ public class GameSpiderMB : MonoBehaviour
             // 初期化
             case 0:
                 gw.isButtonGameNow = false;
-                gw.retValueButton = 0;
+                gw.retValueButton = ManagerMB.VAL_BTN_NONE;
                 objFooter.GetComponent<PanelMenuFooterMB>().setActiveMenu(true);
                 
                 gf.clearHistory();
-                System.GC.Collect();
+                GC.Collect();
 
                 // 乱数の初期化
                 gman.initRandomSeed(gw.randomSeed);
@@ -358,7 +358,6 @@ public class GameSpiderMB : MonoBehaviour
 
             // デモ：プレイフィールドの作成
             case 1:
-                bRet = false;
                 bRet = transDemo_MakingField_Spider();
                 
                 if (bRet == true)
@@ -410,11 +409,11 @@ public class GameSpiderMB : MonoBehaviour
                         ret = checkStatusGame_Spider();
                         switch (ret)
                         {
-                            case 0: // 継続中
+                            case (int)ManagerMB.CHK_STATUS.NOT_WIN_YET: // 継続中
                                 pts += openCardsAfterMoving_Spider();
                                 gameStep1 = 0;
                                 break;
-                            case 2: // ゲーム終了
+                            case (int)ManagerMB.CHK_STATUS.WIN: // ゲーム終了
                                 gameStep0 = 4;
                                 gameStep1 = 0;
                                 break;
@@ -484,7 +483,7 @@ public class GameSpiderMB : MonoBehaviour
                         objPanel = Instantiate(oprefabPanelCommon, Vector3.zero, transform.rotation) as GameObject;
                         objPanel.transform.SetParent( objCanvas.transform );
                         objFooter.GetComponent<PanelMenuFooterMB>().setActiveMenu(false);
-                        gw.retValueButton = 0;
+                        gw.retValueButton = ManagerMB.VAL_BTN_NONE;
 
                         count = 100 + 5;
                         gameStep1 = 1;
@@ -527,15 +526,15 @@ public class GameSpiderMB : MonoBehaviour
                         }
                         break;
                     case 2:
-                        if (gw.retValueButton == 7) {
-                            gw.retValueButton = 0;
+                        if (gw.retValueButton == ManagerMB.VAL_BTN_GAME_MODE) {
+                            gw.retValueButton = ManagerMB.VAL_BTN_NONE;
 
                             objPanel.transform.SetParent( null );
                             Destroy( objPanel );
                             Application.LoadLevel("GameMode");
                         }
-                        else if (gw.retValueButton == 5) {
-                            gw.retValueButton = 0;
+                        else if (gw.retValueButton == ManagerMB.VAL_BTN_GAME_RETRY) {
+                            gw.retValueButton = ManagerMB.VAL_BTN_NONE;
 
                             objPanel.transform.SetParent( null );
                             Destroy( objPanel );
@@ -647,39 +646,39 @@ public class GameSpiderMB : MonoBehaviour
     private bool transDemo_MakingField_Spider()
     {
         bool bRet = false;
-        int i, x, kind;
+        int i, x, index;
         
         switch (demoStep0)
         {
             case 0:
                 for (i = 0; i < gf.suuCardsDeck; i++)
                 {
-                    kind = gf.cardsDeck[i].index;
-                    if (kind < 0)
+                    index = gf.cardsDeck[i].index;
+                    if (index < 0)
                     {
                         continue;
                     }
-                    gf.cards[kind].transform.position = getPosOne_cardsDeck();
-                    gf.cards[kind].setSortingOrder( 300 + i*2 );
-                    gf.cards[kind].selected = 0;
+                    gf.cards[index].transform.position = getPosOne_cardsDeck();
+                    gf.cards[index].setSortingOrder( 300 + i*2 );
+                    gf.cards[index].selected = ManagerMB.SELECT_STATUS.NORMAL;
                 }
                 for (int z = 0; z < 44; z++)
                 {
                     i    = z / gf.playField_w;
                     x    = z % gf.playField_w;
-                    kind = gf.drawNextCard();
-                    if (kind < 0)
+                    index = gf.drawNextCard();
+                    if (index < 0)
                     {
                         break;
                     }
                     
-                    gf.playField[x, i].index = kind;
+                    gf.playField[x, i].index = index;
                     gf.playField[x, i].side = true;
-                    gf.cards[kind].fieldX    = x;
-                    gf.cards[kind].fieldY    = i;
-                    gf.cards[kind].fieldKind = 0;
+                    gf.cards[index].fieldX    = x;
+                    gf.cards[index].fieldY    = i;
+                    gf.cards[index].fieldKind = (int)ManagerMB.FIELD_KIND.PLAY_FIELD;
                 }
-                setPosTarget_playField( 0 );
+                setPosTarget_playField( ManagerMB.MOVESPEED.NONE );
                 
                 demoStep0 = 1;
                 demoCount = 0;
@@ -695,10 +694,10 @@ public class GameSpiderMB : MonoBehaviour
                 if (demoCount < 44) {
                     i    = demoCount / gf.playField_w;
                     x    = demoCount % gf.playField_w;
-                    kind = gf.playField[x, i].index;
-                    gf.cards[kind].setSide( gf.playField[x, i].side );
-                    gf.cards[kind].setSortingOrder( 600 + i*2 );
-                    gf.cards[kind].countMove = 10;
+                    index = gf.playField[x, i].index;
+                    gf.cards[index].setSide( gf.playField[x, i].side );
+                    gf.cards[index].setSortingOrder( 600 + i*2 );
+                    gf.cards[index].countMove = 10;
 
                     sdm.playSE( SoundMB.SE_KIND.CARD_MOVE );
                     demoCount++;
@@ -723,9 +722,9 @@ public class GameSpiderMB : MonoBehaviour
                     {
                         if (gf.playField[x, i].index >= 0 && gf.playField[x, i+1].index < 0)
                         {
-                            kind = gf.playField[x, i].index;
+                            index = gf.playField[x, i].index;
                             gf.playField[x, i].side = false;
-                            gf.cards[kind].setSide(false);
+                            gf.cards[index].setSide(false);
                             sdm.playSE( SoundMB.SE_KIND.CARD_OPEN );
                             break;
                         }
@@ -768,7 +767,7 @@ public class GameSpiderMB : MonoBehaviour
             case 0:　// 入力待ち
                 if (isTouch != 0)
                 {
-                    statusTouch = 4;
+                    statusTouch = ManagerMB.STATUS_TOUCH_DOWN;
                     
                     for (areaIndex = 0; areaIndex < gf.suuAreaTouch; areaIndex++)
                     {
@@ -801,12 +800,12 @@ public class GameSpiderMB : MonoBehaviour
                                         gf.tmpMove[gf.suuTmpMove].index = n;
                                         gf.suuTmpMove++;
                                     }
-                                    statusTouch = 1;
+                                    statusTouch = ManagerMB.STATUS_TOUCH_PRESS;
                                     break;
                                     
                                 case 1:
                                     if (gf.suuCardsDeck < 1) { // 山札がなくなった
-                                        statusTouch = 3;
+                                        statusTouch = ManagerMB.STATUS_TOUCH_RECYCL_DECK;
                                     }
                                     else {
                                         gf.pushHistory();
@@ -821,7 +820,7 @@ public class GameSpiderMB : MonoBehaviour
                                                 break;
                                             }
                                             setCard_move2field_Spider( x0, index );
-                                            gf.cntRetryDeck = (int)(gf.suuCardsDeck / gf.playField_w);
+                                            gf.cntRetryDeck = gf.suuCardsDeck / gf.playField_w;
                                             if (gf.suuCardsDeck % gf.playField_w > 0)
                                             {
                                                 gf.cntRetryDeck++;
@@ -831,7 +830,7 @@ public class GameSpiderMB : MonoBehaviour
                                                 sdm.playSE( SoundMB.SE_KIND.CARD_MOVE );
                                             }
                                         }
-                                        statusTouch = 2;
+                                        statusTouch = ManagerMB.STATUS_TOUCH_DECK_TOTOP;
                                     }
                                     break;
                             }
@@ -844,14 +843,14 @@ public class GameSpiderMB : MonoBehaviour
                 }
                 break;
             
-            case 1:
+            case ManagerMB.STATUS_TOUCH_PRESS:
                 // 選択カードセット
                 for (y = 0; y < gf.suuCards; y++)
                 {
-                    gf.cards[y].setStatusSelected(0);
+                    gf.cards[y].setStatusSelected(ManagerMB.SELECT_STATUS.NORMAL);
                 }
                 
-                if (isTouch == 1) {
+                if (isTouch == ManagerMB.IS_TOUCH_DOWN) {
                     for (w = 0; w < gf.suuTmpMove; w++)
                     {
                         touchX = gman.touchNowX;
@@ -859,16 +858,16 @@ public class GameSpiderMB : MonoBehaviour
 
                         index = gf.tmpMove[w].index;
                         gf.cards[index].transform.position = new Vector3( touchX, touchY, 1 );
-                        gf.cards[index].setSortingOrder( 1200 + w*2 );
+                        gf.cards[index].setSortingOrder( ManagerMB.SORTING.MOVECARD + w*2 );
                         if (w == 0) {
                             // 下のカードを隠す
                             defSelH = gf.dispCardGapY * (gf.suuTmpMove - 1) * 2.0f + gf.orgCard_h;
                             gf.cards[index].selectSize_h = defSelH;
-                            gf.cards[index].setStatusSelected(1);
+                            gf.cards[index].setStatusSelected(ManagerMB.SELECT_STATUS.FRAME_CARDS);
                         }
                         else {
                             gf.cards[index].selectSize_h = gf.orgCard_h;
-                            gf.cards[index].setStatusSelected(0);
+                            gf.cards[index].setStatusSelected(ManagerMB.SELECT_STATUS.NORMAL);
                         }
                     }
                 }
@@ -878,10 +877,10 @@ public class GameSpiderMB : MonoBehaviour
                 toKind = judgeCancelControl( toKind, ref x0, ref y0 );
                 if (y0 < 0 || toKind < 0) // 移動先が見つからなかったもしくはキャンセル
                 {
-                    if (isTouch == 1) { break; }
+                    if (isTouch == ManagerMB.IS_TOUCH_DOWN) { break; }
                     
                     // 移動先がなかったので、もとに戻す
-                    setPosTarget_playField( 10 );
+                    setPosTarget_playField( ManagerMB.MOVESPEED.SLOW );
                     for (w = 0; w < gf.suuTmpMove; w++)
                     {
                         gf.tmpMove[w].index = -1;
@@ -890,8 +889,8 @@ public class GameSpiderMB : MonoBehaviour
                 }
                 else {
                     // 移動先がみつかった場合は、Focus表示をして、タッチが外れたら確定
-                    if (isTouch == 1) {
-                        if (toKind == 0) { // 空いている列に置いた場合は枠表示なし
+                    if (isTouch == ManagerMB.IS_TOUCH_DOWN) {
+                        if (toKind == (int)ManagerMB.FIELD_KIND.PLAY_FIELD) { // 空いている列に置いた場合は枠表示なし
                             setDispSelectedFrame( x0 );
                         }
                         break;
@@ -924,7 +923,7 @@ public class GameSpiderMB : MonoBehaviour
                     }
                     
                     // ・位置の更新
-                    setPosTarget_playField( 5 );
+                    setPosTarget_playField( ManagerMB.MOVESPEED.NORMAL );
 
                     // ・一時情報クリア
                     for (w = 0; w < gf.suuTmpMove; w++)
@@ -939,32 +938,32 @@ public class GameSpiderMB : MonoBehaviour
                 for (index = 0; index < gf.suuCards; index++)
                 {
                     gf.cards[index].selectSize_h = gf.orgCard_h;
-                    gf.cards[index].setStatusSelected(0);
+                    gf.cards[index].setStatusSelected(ManagerMB.SELECT_STATUS.NORMAL);
                 }
                 statusTouch = 0;
                 break;
                 
-            case 2:
+            case ManagerMB.STATUS_TOUCH_DECK_TOTOP:
                 // 戻った状態でタッチ終了したかどうか
-                if (isTouch == 1)
+                if (isTouch == ManagerMB.IS_TOUCH_DOWN)
                 {
                     break;
                 }
                 end = 1;
                 statusTouch = 0;
                 break;
-            case 3:
+            case ManagerMB.STATUS_TOUCH_RECYCL_DECK:
                 // オーバーしたメッセージ表示完了したかどうか
-                if (isTouch == 1)
+                if (isTouch == ManagerMB.IS_TOUCH_DOWN)
                 {
                     break;
                 }
                 end = 2;
                 statusTouch = 0;
                 break;
-            case 4:
+            case ManagerMB.STATUS_TOUCH_RETURN:
                 // タッチ終了したかどうか
-                if (isTouch == 1)
+                if (isTouch == ManagerMB.IS_TOUCH_DOWN)
                 {
                     break;
                 }
@@ -1031,13 +1030,13 @@ public class GameSpiderMB : MonoBehaviour
                     }
                     switch(gw.iGameMode)
                     {
-                        case 3: // ワンスート
+                        case (int)WorkMB.GAME_MODE.SPIDER1: // ワンスート
                             pts += (10 * 1);
                             break;
-                        case 4: // ツースート
+                        case (int)WorkMB.GAME_MODE.SPIDER2: // ツースート
                             pts += (10 * 2) * 4;
                             break;
-                        case 5: // フォースート
+                        case (int)WorkMB.GAME_MODE.SPIDER4: // フォースート
                             pts += (10 * 4) * 5;
                             break;
                     }
@@ -1178,7 +1177,7 @@ public class GameSpiderMB : MonoBehaviour
     // ------------------------------------------------------------
     private int checkStatusGame_Spider()
     {
-        int ret = 0;
+        int ret = (int)ManagerMB.CHK_STATUS.NOT_WIN_YET;
         int cnt = 0;
 
         for (int x = 0; x < gf.playField_w; x++) {
@@ -1188,7 +1187,7 @@ public class GameSpiderMB : MonoBehaviour
             }
         }} 
         if (cnt == 0) {
-            ret = 2;
+            ret = (int)ManagerMB.CHK_STATUS.WIN;
         }
         
         return(ret);
@@ -1211,10 +1210,10 @@ public class GameSpiderMB : MonoBehaviour
             gf.cards[index].setSide(false);
             gf.cards[index].fieldX = x0;
             gf.cards[index].fieldY = y;
-            gf.cards[index].fieldKind = 0;
+            gf.cards[index].fieldKind = (int)ManagerMB.FIELD_KIND.PLAY_FIELD;
             break;
         }
-        setPosTarget_playField( 10 );
+        setPosTarget_playField( ManagerMB.MOVESPEED.SLOW );
     }
 
     // ------------------------------------------------------------
@@ -1234,7 +1233,7 @@ public class GameSpiderMB : MonoBehaviour
         // ・場所の追加
         gf.cards[index].fieldX = p0;
         gf.cards[index].fieldY = -1;
-        gf.cards[index].fieldKind = 2;
+        gf.cards[index].fieldKind = (int)ManagerMB.FIELD_KIND.FINISH;
         gf.cardsFinish[p0,gf.suuCardsFinish[p0]].index = index;
         gf.cardsFinish[p0,gf.suuCardsFinish[p0]].side = false;
         gf.suuCardsFinish[p0]++;
@@ -1306,7 +1305,7 @@ public class GameSpiderMB : MonoBehaviour
             {
                 gf.cards[index].fieldX = x;
                 gf.cards[index].fieldY = y;
-                gf.cards[index].fieldKind = 0;
+                gf.cards[index].fieldKind = (int)ManagerMB.FIELD_KIND.PLAY_FIELD;
                 gf.cards[index].setSide( gf.playField[x, y].side );
             }
         }}
@@ -1319,7 +1318,7 @@ public class GameSpiderMB : MonoBehaviour
     // ------------------------------------------------------------
     private void setPos_playField()
     {
-        setPosTarget_playField( 0 );
+        setPosTarget_playField( ManagerMB.MOVESPEED.NONE );
         for (int x = 0; x < gf.playField_w; x++) {
         for (int y = 0; y < gf.playField_h; y++) {
             int index = gf.playField[x, y].index;
@@ -1673,13 +1672,12 @@ public class GameSpiderMB : MonoBehaviour
         float offs_h1;
         
         int index;
-        int puti, number, kind;
+        int cntCards, number, kind;
         
         float defSelH;
         int maxIdx;
         
         // playFieldの再計算を行う
-        maxIdx    = 0;
         offs_h0   = 0.0f;
         offs_h1   = 0.0f;
         maxIdx    = getOffsH_playField( x0, out offs_h0, out offs_h1 );
@@ -1692,7 +1690,7 @@ public class GameSpiderMB : MonoBehaviour
             number = gf.cards[index].number;
             kind = gf.cards[index].kind;
             
-            puti = 1;
+            cntCards = 1;
             for (y0 = maxIdx - 1; y0 >= 0; y0--)
             {
                 index = gf.playField[x0, y0].index;
@@ -1702,14 +1700,14 @@ public class GameSpiderMB : MonoBehaviour
                 }
                 number++;
                 kind = gf.cards[index].kind;
-                puti++;
+                cntCards++;
             }
             y0++;
             index = gf.playField[x0, y0].index;
             // 下のカードを隠す
-            defSelH = offs_h0 * (puti - 1) * 2.0f + gf.orgCard_h;
+            defSelH = offs_h0 * (cntCards - 1) * 2.0f + gf.orgCard_h;
             gf.cards[index].selectSize_h = defSelH;
-            gf.cards[index].setStatusSelected(2);
+            gf.cards[index].setStatusSelected(ManagerMB.SELECT_STATUS.SELF_SIDE);
         }
     }
 
@@ -1738,7 +1736,7 @@ public class GameSpiderMB : MonoBehaviour
         for (x = 0; x < gf.playField_w; x++) {
             y = isAbleToPutCards( index, x );
             if (y >= 0) {
-                list[n] = new ClistOne(x, y, 0);
+                list[n] = new ClistOne(x, y, (int)ManagerMB.FIELD_KIND.PLAY_FIELD);
                 if (y > 0) {
                     pos2 = gf.cards[gf.playField[x, y-1].index].transform.position;
                 } else {
@@ -1780,13 +1778,13 @@ public class GameSpiderMB : MonoBehaviour
             return(toKind);
         }
         
-        Vector3 e1 = gf.cards[index].transform.position;
-        Vector3 your = gf.cards[index].transform.position;
-        Vector3 target = gf.cards[index].transform.position;
+        Vector3 posHeld = gf.cards[index].transform.position;
+        Vector3 posTo = gf.cards[index].transform.position;
+        Vector3 posFrom = gf.cards[index].transform.position;
         
         // やめた場所のPos
-        target = getPosOne_playField( gf.cards[index].fieldX, gf.cards[index].fieldY );
-        float d0 = Mathf.Sqrt((target.x - e1.x)*(target.x-e1.x) + (target.y - e1.y)*(target.y - e1.y));
+        posFrom = getPosOne_playField( gf.cards[index].fieldX, gf.cards[index].fieldY );
+        float d0 = Mathf.Sqrt((posFrom.x - posHeld.x)*(posFrom.x-posHeld.x) + (posFrom.y - posHeld.y)*(posFrom.y - posHeld.y));
         if (d0 < gf.dispCard_w/2) {
             // やめる場所が近すぎる
             return(toKind);
@@ -1794,11 +1792,11 @@ public class GameSpiderMB : MonoBehaviour
         
         // 移動先の距離を算出
         if (outY > 0) {
-            your = gf.cards[gf.playField[outX, outY-1].index].transform.position;
+            posTo = gf.cards[gf.playField[outX, outY-1].index].transform.position;
         } else {
-            your = getPosOne_playFieldTop(outX);
+            posTo = getPosOne_playFieldTop(outX);
         }
-        float d1 = Mathf.Sqrt((your.x - e1.x)*(your.x-e1.x) + (your.y - e1.y)*(your.y - e1.y));
+        float d1 = Mathf.Sqrt((posTo.x - posHeld.x)*(posTo.x-posHeld.x) + (posTo.y - posHeld.y)*(posTo.y - posHeld.y));
         
         // 移動距離先とやめる先を比較して、
         if (d1 < d0) {
