@@ -769,7 +769,7 @@ public class GamePokerMB : MonoBehaviour
 					if(index >= 0){
 						gf.cards[index].transform.position = getPosOne_cardsDeck();
 						gf.cards[index].setSortingOrder(300 + p0*2);
-						gf.cards[index].selected = 0;
+						gf.cards[index].selected = ManagerMB.SELECT_STATUS.NORMAL;
 						gf.cards[index].fieldKind = (int)ManagerMB.FIELD_KIND.DECK;	//山札に設定
 					}
 				}
@@ -797,7 +797,7 @@ public class GamePokerMB : MonoBehaviour
 					gf.cards[pnext].fieldX = p;
 					gf.cards[pnext].fieldY = w;
 					gf.cards[pnext].fieldKind = (int)ManagerMB.FIELD_KIND.PLAY_FIELD;	//フィールド
-					gf.cards[pnext].selected = 0;
+					gf.cards[pnext].selected = ManagerMB.SELECT_STATUS.NORMAL;
 					gf.cards[pnext].posTarget = getPosOne_playField(p,w);
 					gf.cards[pnext].setSortingOrder(600 + w*2);
 					gf.cards[pnext].countMove = 15;
