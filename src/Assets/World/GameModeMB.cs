@@ -180,9 +180,9 @@ public class GameModeMB : MonoBehaviour {
 					GameObject objPanelSrc=(GameObject)Resources.Load( "Game/PanelInfo" );
 					objInfo=GameObject.Instantiate( objPanelSrc, new Vector3(0,630,0), transform.rotation ) as GameObject;
 					objInfo.transform.SetParent( objCanvas.transform );
-					PanelInfoMB sipl=objInfo.GetComponent<PanelInfoMB>();
-					sipl.setTextInfo( gw.getText( "txt_msg_areaclear" ) );
-					sipl.setSimpleZoomUp();
+					PanelInfoMB panelInfo=objInfo.GetComponent<PanelInfoMB>();
+					panelInfo.setTextInfo( gw.getText( "txt_msg_areaclear" ) );
+					panelInfo.setSimpleZoomUp();
 				}
 				sdm.playSE( SoundMB.SE_KIND.AREA_CLEAR );
 				demoCnt=105;
@@ -197,8 +197,8 @@ public class GameModeMB : MonoBehaviour {
 				if ( !gman.trgTouch ) break;
 				// 表示スキップ
 				if ( objInfo!=null ) {
-					PanelInfoMB pisd=objInfo.GetComponent<PanelInfoMB>();
-					pisd.shortcutSimpleZoomUp();
+					PanelInfoMB panelInfo=objInfo.GetComponent<PanelInfoMB>();
+					panelInfo.shortcutSimpleZoomUp();
 				}
 				demoCnt=0;
 			}
@@ -324,9 +324,9 @@ public class GameModeMB : MonoBehaviour {
 						GameObject objPanelSrc=(GameObject)Resources.Load( "Game/PanelInfo" );
 						objInfo=GameObject.Instantiate( objPanelSrc, new Vector3(0,630,0), transform.rotation ) as GameObject;
 						objInfo.transform.SetParent( objCanvas.transform );
-						PanelInfoMB sipl=objInfo.GetComponent<PanelInfoMB>();
-						sipl.setTextInfo( gw.getText( "txt_msg_bossappear" ) );
-						sipl.setSimpleZoomUp();
+						PanelInfoMB panelInfo=objInfo.GetComponent<PanelInfoMB>();
+						panelInfo.setTextInfo( gw.getText( "txt_msg_bossappear" ) );
+						panelInfo.setSimpleZoomUp();
 					}
 					demoCnt=105;
 					demoStep1=1;
@@ -336,8 +336,8 @@ public class GameModeMB : MonoBehaviour {
 				if ( demoCnt>0 ) {
 					if ( !gman.trgTouch ) break;
 					// 表示スキップ
-					PanelInfoMB pisd=objInfo.GetComponent<PanelInfoMB>();
-					pisd.shortcutSimpleZoomUp();
+					PanelInfoMB panelInfo=objInfo.GetComponent<PanelInfoMB>();
+					panelInfo.shortcutSimpleZoomUp();
 					demoCnt=0;
 				}
 				
@@ -397,9 +397,9 @@ public class GameModeMB : MonoBehaviour {
 					GameObject objPanelSrc=(GameObject)Resources.Load( "Game/PanelInfo" );
 					objInfo=GameObject.Instantiate( objPanelSrc, new Vector3(0,630,0), transform.rotation ) as GameObject;
 					objInfo.transform.SetParent( objCanvas.transform );
-					PanelInfoMB sipl=objInfo.GetComponent<PanelInfoMB>();
-					sipl.setTextInfo( gw.getText( "txt_msg_bossclear" ) );
-					sipl.setSimpleZoomUp();
+					PanelInfoMB panelInfo=objInfo.GetComponent<PanelInfoMB>();
+					panelInfo.setTextInfo( gw.getText( "txt_msg_bossclear" ) );
+					panelInfo.setSimpleZoomUp();
 				}
 				demoCnt=105;
 				demoStep0=5;
@@ -415,8 +415,8 @@ public class GameModeMB : MonoBehaviour {
 				if ( demoCnt>0 ) {
 					if ( !gman.trgTouch ) break;
 					if ( objInfo!=null ) {
-						PanelInfoMB pisd=objInfo.GetComponent<PanelInfoMB>();
-						pisd.shortcutSimpleZoomUp();
+						PanelInfoMB panelInfo=objInfo.GetComponent<PanelInfoMB>();
+						panelInfo.shortcutSimpleZoomUp();
 					}
 					demoCnt=0;
 				}
